@@ -8,9 +8,7 @@ using SOLDERA.NormalizeBI.ConfigurationWizard.Steps;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using SOLDERA.NormalizeBI.ConfigurationWizard.I18N;
-using bms.Common.Utility;
 using SOLDERA.NormalizeBI.ConfigurationWizard.Properties;
-using SOLDERA.NormalizeBI.ConfigurationWizard.Steps.DWDBService.Model;
 using System.Security.Principal;
 
 namespace SOLDERA.NormalizeBI

@@ -1,9 +1,6 @@
 using SOLDERA.NormalizeBI;
 using SOLDERA.NormalizeBI.Model;
 using SOLDERA.NormalizeBI.Setup.BLL;
-using SOLDERA.NormalizeBI.Setup.Business;
-using SOLDERA.NormalizeBI.Setup.DAL.DALException;
-using SOLDERA.NormalizeBI.Setup.Model;
 using System.Windows.Controls;
 using SOLDERALog;
 using SOLDERA.NormalizeBI.ConfigurationWizard;

@@ -1,12 +1,11 @@
 using System.Threading;
-using SOLDERA.NormalizeBI.Model.StorageInfo;
 
 namespace SOLDERA.NormalizeBI
 {
     /// <summary>
     /// Runs the validation on a worker thread through the base AsyncWorker.
     /// </summary>
-    public class ValidateAsync:torsatra.Common.Component.AsyncWorker
+    public class ValidateAsync:bms.Common.Component.AsyncWorker
     {
         public ValidateClass m_ValidateClass = null;
         public void Start()

@@ -1,8 +1,5 @@
 using bms.Common;
 using bms.Common.Configuration;
-using bms.Common.Constant;
-using bms.Common.Exception;
-using bms.Common.Interface;
 using bms.Common.Model;
 using bms.Common.Util;
 using SOLDERA.NormalizeBI.ConfigurationWizard.Classes;
@@ -11,7 +8,6 @@ using SOLDERA.NormalizeBI.Model;
 using SOLDERA.NormalizeBI.Setup;
 using SOLDERA.NormalizeBI.Setup.BLL;
 using SOLDERA.NormalizeBI.Setup.I18N;
-using SOLDERA.NormalizeBI.Setup.Utils;
 using SOLDERALog;
 using System;
 using System.Collections.Generic;
@@ -153,14 +149,14 @@ namespace SOLDERA.NormalizeBI
         }
 
         /// <summary>
-        /// Any status other than OK, and any exception while reading the licence, fails the step.
+        /// Any status other than Active, and any exception while reading the licence, fails the step.
         /// </summary>
         public static bool ValidateLicense()
         {
             try
             {
                
-                if (NormalizeBIBLL.GetPentahoLicense().Status != LicenseStatus.OK)
+                if (NormalizeBIBLL.GetPentahoLicense().Status != LicenseStatus.Active)
                 {
                     NormalizeBIWizard.GetInstance().ValidateMessage = ConfigurationWizard.Common.GetValueFromXAML("Licenseisinvaild");
                     return false;
@@ -512,7 +508,7 @@ namespace SOLDERA.NormalizeBI
                         // The version argument is passed as the literal "5.0".
                         if (NormalizeBIBLL.IsSupportedPublishVersion(wizard.PublishDB.CurrentDB, "5.0"))
                         {
-                            if (wizard.ConnectionType == ConnectionType.ORACLE_DB_ONLINE)
+                            if (wizard.ConnectionType == ConnectionType.Oracle)
                             {
                                 if (NormalizeBIBLL.TestOracleHasPrivilege(wizard.PublishDB.CurrentDB, new string[] { "CREATE VIEW" }))
                                     return true;
@@ -531,7 +527,7 @@ namespace SOLDERA.NormalizeBI
                         {
                             // The unsupported-version message names the user for Oracle and the
                             // catalog otherwise.
-                            if (wizard.ConnectionType == ConnectionType.ORACLE_DB_ONLINE)
+                            if (wizard.ConnectionType == ConnectionType.Oracle)
                             {
                                 wizard.ValidateMessage = String.Format(ConfigurationWizard.Common.GetValueFromXAML("unsupportversiondatabase"), wizard.PublishDB.User, "SOLDERA User Console");
                             }
@@ -621,7 +617,7 @@ namespace SOLDERA.NormalizeBI
                     #region account check
                     // A Windows SQL Server DBA account is checked against the domain. For any
                     // other DBA account, its user name must differ from the warehouse user.
-                    if (NormalizeBIWizard.GetInstance().NormalizeDWDBADB.ConnectionType == ConnectionType.SQLSERVER_DB && NormalizeBIWizard.GetInstance().NormalizeDWDBADB.IsWin)
+                    if (NormalizeBIWizard.GetInstance().NormalizeDWDBADB.ConnectionType == ConnectionType.SQLServer && NormalizeBIWizard.GetInstance().NormalizeDWDBADB.IsWin)
                     {
                         if (!bms.Common.Util.WindowsUtil.TestNTAccount(NormalizeBIWizard.GetInstance().NormalizeDWDBADB.User, NormalizeBIWizard.GetInstance().NormalizeDWDBADB.Password))
                         {
@@ -639,7 +635,7 @@ namespace SOLDERA.NormalizeBI
                             return false;
                         }
                     }
-                    if (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLSERVER_DB)
+                    if (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLServer)
                     {
                         if (NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin)
                         {
@@ -696,7 +692,7 @@ namespace SOLDERA.NormalizeBI
                     {
                         // If either account uses SQL authentication, the server must allow SQL
                         // authentication.
-                        if (NormalizeBIWizard.GetInstance().NormalizeDWDBADB.ConnectionType == ConnectionType.SQLSERVER_DB && (!NormalizeBIWizard.GetInstance().NormalizeDWDBADB.IsWin || !NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin))
+                        if (NormalizeBIWizard.GetInstance().NormalizeDWDBADB.ConnectionType == ConnectionType.SQLServer && (!NormalizeBIWizard.GetInstance().NormalizeDWDBADB.IsWin || !NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin))
                         {
                             //check if support sql sever authentication
                             if (!NormalizeBIBLL.IsSupportSQLAuth(NormalizeBIWizard.GetInstance().NormalizeDWDBADB.CurrentDB as DBConnectionSQLServer))
@@ -707,7 +703,7 @@ namespace SOLDERA.NormalizeBI
                         }
                         // A SQL-authenticated warehouse login must not already be used by another
                         // database.
-                        if (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLSERVER_DB && !NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin)
+                        if (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLServer && !NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin)
                         {
                             //check if account it already used
 
@@ -725,7 +721,7 @@ namespace SOLDERA.NormalizeBI
                             // catalog. For other engines it is checked by schema, which is the
                             // user name.
                             string schemaOrcatalog = NormalizeBIWizard.GetInstance().NormalizeDWDB.User;
-                            if (NormalizeBIWizard.GetInstance().ConnectionType == ConnectionType.SQLSERVER_DB)
+                            if (NormalizeBIWizard.GetInstance().ConnectionType == ConnectionType.SQLServer)
                             {
                                 schemaOrcatalog = NormalizeBIWizard.GetInstance().NormalizeDWDB.Catalog;
                             }
@@ -751,7 +747,7 @@ namespace SOLDERA.NormalizeBI
                 {
                     // Only the Windows account is checked here. For other ways, the connection
                     // itself is tested further down.
-                    if (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLSERVER_DB && NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin)
+                    if (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLServer && NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin)
                     {
                         if (!bms.Common.Util.WindowsUtil.TestNTAccount(NormalizeBIWizard.GetInstance().NormalizeDWDB.User, NormalizeBIWizard.GetInstance().NormalizeDWDB.Password))
                         {
@@ -866,7 +862,7 @@ namespace SOLDERA.NormalizeBI
             // nor Existing. Existing returns earlier.
             try
             {
-                if (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLSERVER_DB)
+                if (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLServer)
                 {
                     if (NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin)
                     {

@@ -2,9 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Controls;
-using torsatra.Common.Component;
-using SOLDERA.NormalizeBI.Model.StorageInfo;
-using SOLDERALogger;
+using bms.Common.Component;
 using SOLDERA.NormalizeBI.ConfigurationWizard.Module;
 using Microsoft.Win32;
 using System.Xml.Serialization;
@@ -140,11 +138,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
             WorkState state = (WorkState)value;
             switch (state)
             {
-                case WorkState.Working:
+                case WorkState.Running:
                     return "pack://application:,,,/Configure User Console;component/Images/loading.gif";
                 case WorkState.Warning:
                     return "pack://application:,,,/Configure User Console;component/Images/iconWarning.png";
-                case WorkState.Completed:
+                case WorkState.Finished_SUCCESS:
                     return "pack://application:,,,/Configure User Console;component/Images/iconCheck.png";
                 case WorkState.Waiting:
                     return "pack://application:,,,/Configure User Console;component/Images/iconWait.png";

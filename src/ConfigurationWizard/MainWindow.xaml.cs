@@ -8,10 +8,7 @@ using System.Windows.Documents;
 using SOLDERA.NormalizeBI.ConfigurationWizard.Module;
 using SOLDERA.NormalizeBI.ConfigurationWizard.Steps;
 using SOLDERA.NormalizeBI.Model;
-using SOLDERA.NormalizeBI.ConfigurationWizard.Update;
-using SOLDERA.NormalizeBI.ConfigurationWizard.Steps.DWDBService;
 using SOLDERA.NormalizeBI.Setup.BLL;
-using SOLDERA.NormalizeBI.ConfigurationWizard.Steps.DWDBService.Model;
 using bms.Common.Component;
 using SOLDERALog;
 using System.Windows.Threading;
@@ -211,16 +208,16 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
                        if (currentstep.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.License")
                         {
                             int i = 0;
-                            // Stops at the first OK status or after three polls that returned. A
+                            // Stops at the first Active status or after three polls that returned. A
                             // poll that throws is logged and is not counted.
-                            while (NormalizeBIWizard.GetInstance().LicenseState != LicenseStatus.OK&& i < 3)
+                            while (NormalizeBIWizard.GetInstance().LicenseState != LicenseStatus.Active&& i < 3)
                             {
                                 try
                                 {
                                     PentahoLicense pl = NormalizeBIBLL.GetPentahoLicense();
                                     NormalizeBIWizard.GetInstance().LicenseState = pl.Status;
                                     i++;
-                                    if (NormalizeBIWizard.GetInstance().LicenseState != LicenseStatus.OK)
+                                    if (NormalizeBIWizard.GetInstance().LicenseState != LicenseStatus.Active)
                                         SOLDERALogger.SETUP.InfoFormat(I18N.Resource.MainWindow_ValidateFinished_No_licenses_are_installed_on_this_system__Try_to_detect_license__0__times, i);
                                 }
                                 catch (Exception ex)
@@ -228,9 +225,9 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
                                     SOLDERALogger.SETUP.Error(I18N.Resource.License_UserControl_Loaded_UI__License_page_loaded, ex);
                                 }
                             }
-                            // Without an OK licence, Next stays disabled and the user cannot leave
+                            // Without an Active licence, Next stays disabled and the user cannot leave
                             // the licence page.
-                            if (NormalizeBIWizard.GetInstance().LicenseState != LicenseStatus.OK)
+                            if (NormalizeBIWizard.GetInstance().LicenseState != LicenseStatus.Active)
                             {
                                 SOLDERALogger.SETUP.InfoFormat(I18N.Resource.MainWindow_ValidateFinished_No_licenses_are_installed_on_this_system);
                                 NormalizeBIWizard.GetInstance().NextEnable = false;

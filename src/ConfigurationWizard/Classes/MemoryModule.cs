@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using SOLDERA.NormalizeBI.Model;
 using SOLDERALog;
-using bms.Common.Log;
 using bms.Common.Util;
 
 namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes

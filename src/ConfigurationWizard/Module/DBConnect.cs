@@ -1,15 +1,11 @@
 using bms.Common.Model;
-using BMS.Common;
-using BMS.Common.Util;
 using System;
 using System.Collections;
 using System.Data;
 using System.Collections.Generic;
 using System.Reflection;
 using System.ComponentModel;
-using SOLDERA.NormalizeBI.Common;
 using SOLDERA.NormalizeBI.ConfigurationWizard.I18N;
-using SOLDERA.Trace.Debug;
 
 
 namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
@@ -120,7 +116,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         string CheckPort()
         {
             string Error = null;
-            if (this.ConnectionType == ConnectionType.oracle)
+            if (this.ConnectionType == ConnectionType.Oracle)
             {
                 int PortInt;
                 // Port is a nullable uint, so a null Port gives an empty string from ToString and
@@ -161,8 +157,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                 {
                     if (NormalizeBIWizard.GetInstance().DWDatabaseWay == DWDBWay.New
                         && (
-                        (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.sqlserver && !NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin)
-                        || NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.oracle)
+                        (NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.SQLServer && !NormalizeBIWizard.GetInstance().NormalizeDWDB.IsWin)
+                        || NormalizeBIWizard.GetInstance().NormalizeDWDB.ConnectionType == ConnectionType.Oracle)
                         && string.IsNullOrWhiteSpace(password))
                     {
                         Error = Common.GetValueFromXAML("NullWarning");
@@ -249,7 +245,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                             // lower-casing, so " SA " is rejected too.
                             if (this.Name == "NDW_User")
                             {
-                                if (this.ConnectionType == ConnectionType.oracle)
+                                if (this.ConnectionType == ConnectionType.Oracle)
                                 {
                                     if (this.User.Trim().ToLower() == "sys" || this.User.Trim().ToLower() == "system")
                                     {
@@ -271,7 +267,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                         {
                             Error = Common.GetValueFromXAML("uierr_LSccmPluginInfoStep_textBoxPwd_Validating_You_must_enter_password_");
                         }
-                         else if (this.ConnectionType==ConnectionType.oracle&&this.Password.Contains("\""))
+                         else if (this.ConnectionType==ConnectionType.Oracle&&this.Password.Contains("\""))
                         {
                             Error=I18N.Resource.DBConnect_this_The_password_can_not_contain_double_quote_;
                         }
@@ -388,7 +384,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         string CheckAll()
         {
             string Error = null;
-            if (this.ConnectionType == ConnectionType.oracle)
+            if (this.ConnectionType == ConnectionType.Oracle)
             {
                 Error = CheckPort();
 
@@ -422,7 +418,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
             if (!string.IsNullOrWhiteSpace(Error))
                 return Error;
 
-            if (this.ConnectionType == ConnectionType.sqlserver)
+            if (this.ConnectionType == ConnectionType.SQLServer)
             {
                 // A missing catalog is not returned at once; it is reported at the check after
                 // this block, unless the current-user branch returns first.
@@ -509,7 +505,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                 this.CurrentDB = DB;
                 this.Name = Name;
 
-                if (this.CurrentDB.ConnectionType == ConnectionType.sqlserver)
+                if (this.CurrentDB.ConnectionType == ConnectionType.SQLServer)
                 {
                     if (this.CurrentDB.Name == "NDW_DBA")
                     {
@@ -543,7 +539,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                         this.passwordS = this.CurrentDB.Password;
                     }
                 }
-                else if (this.CurrentDB.ConnectionType == ConnectionType.oracle)
+                else if (this.CurrentDB.ConnectionType == ConnectionType.Oracle)
                 {
                     // Assigned through the property so the port also reaches the DBA connection
                     // when this is NDW_User.
@@ -599,7 +595,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
             {
                 this.CurrentDB.User = value;
 
-                if (this.CurrentDB.ConnectionType == ConnectionType.sqlserver)
+                if (this.CurrentDB.ConnectionType == ConnectionType.SQLServer)
                 {
                     if (!((DBConnectionSQLServer)this.CurrentDB).WindowsAuthentication)
                     {

@@ -1,17 +1,9 @@
 using bms.Common;
-using bms.Common.Ext;
-using bms.Common.IIS;
-using bms.Common.Logger;
 using bms.Common.Model;
-using bms.Common.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using SOLDERALogger;
-using bms.Setup;
-using bms.Common.NormalizeBIEx;
-using bms.Setup.Wizard;
 
 namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module {
     /// <summary>

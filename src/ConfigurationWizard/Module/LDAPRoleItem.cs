@@ -1,5 +1,4 @@
-using torsatra.Common.Model;
-using SOLDERA.NormalizeBI.Model.AccessManagement;
+using bms.Common.Model;
 using SOLDERA.NormalizeBI.Setup;
 using System;
 using System.Collections.Generic;
@@ -14,7 +13,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
     /// </summary>
     public class LDAPRoleItem : PropertyChangedBase
     {
-        public torsatra.Common.Model.GroupRoleMap currentMap;
+        public GroupRoleMap currentMap;
         private string name;
         private IList<string> groups;
         private int index;

@@ -1,7 +1,6 @@
 using bms.Common.Component;
 using SOLDERA.NormalizeBI.ConfigurationWizard.I18N;
 using SOLDERA.NormalizeBI.Model;
-using bms.Common.Encrypter;
 using SOLDERA.NormalizeBI.ConfigurationWizard.Steps;
 using System.Windows.Controls;
 

@@ -7,14 +7,9 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
     using bms.Common.Util;
     using SOLDERA.NormalizeBI.ConfigurationWizard.Classes;
     using SOLDERA.NormalizeBI.ConfigurationWizard.I18N;
-    using SOLDERA.NormalizeBI.ConfigurationWizard.UCs;
-    using SOLDERA.NormalizeBI.ConfigurationWizard.UCs.ConfigureSourceDB;
-    using SOLDERA.NormalizeBI.ConfigurationWizard.UCs.Summary;
-    using SOLDERA.NormalizeBI.ConfigurationWizard.UCs.ValidateCheck;
     using SOLDERA.NormalizeBI.Model;
     using SOLDERA.NormalizeBI.Setup;
     using SOLDERA.NormalizeBI.Setup.BLL;
-    using SOLDERALogger;
     using IIS;
     using MarkupConverter;
     using System;

@@ -299,9 +299,9 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
 
             }
 
-            // This is true only for a Valid status. If an exception was thrown, LicenseState keeps
+            // This is true only for an Active status. If an exception was thrown, LicenseState keeps
             // its earlier value.
-            return NormalizeBIWizard.GetInstance().LicenseState == LicenseStatus.Valid;
+            return NormalizeBIWizard.GetInstance().LicenseState == LicenseStatus.Active;
         }
         private void ComboBoxHttp_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using bms.Common.Configuration;
+
+namespace SOLDERA.NormalizeBI.Model
+{
+    /// <summary>
+    /// Reads and writes the configuration file.
+    /// </summary>
+    public static class NBIConfigXML
+    {
+        private const string ConfigFileName = "NBI.Configuration.config";
+
+        /// <summary>
+        /// Reads NBI.Configuration.config beside the program.
+        /// </summary>
+        public static NBIConfig Load()
+        {
+            return LoadXml(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigFileName));
+        }
+
+        /// <summary>
+        /// Reads the given configuration file.
+        /// </summary>
+        public static NBIConfig LoadXml(string file)
+        {
+            NBIConfig config = SerializeHelper.DeSerilizeObjectByXMLString<NBIConfig>(File.ReadAllText(file));
+            config.FileName = file;
+            return config;
+        }
+
+        /// <summary>
+        /// Writes the configuration back to the file it was loaded from (beside the program for
+        /// one that was not loaded).
+        /// </summary>
+        public static void SaveXml(NBIConfig config)
+        {
+            string file = config.FileName ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigFileName);
+            File.WriteAllText(file, ToXML(config));
+        }
+
+        /// <summary>
+        /// The configuration as the XML text that SaveXml writes.
+        /// </summary>
+        public static string ToXML(NBIConfig config)
+        {
+            return SerializeHelper.SerilizeObject(config);
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Xml.Serialization;
+
+namespace bms.Common.Model
+{
+    /// <summary>
+    /// One key and its text value.
+    /// </summary>
+    public class ValueItem
+    {
+        [XmlAttribute]
+        public string Key { get; set; }
+
+        [XmlAttribute]
+        public string Value { get; set; }
+    }
+
+    /// <summary>
+    /// An ordered, XML-serializable list of keys and text values.
+    /// </summary>
+    public class ValueDict : List<ValueItem>
+    {
+        /// <summary>
+        /// The value of the key; setting a missing key adds it at the end.
+        /// </summary>
+        public string this[string key]
+        {
+            get
+            {
+                ValueItem item = Find(key);
+                return item == null ? null : item.Value;
+            }
+            set { SetDictVal(key, value); }
+        }
+
+        public bool Contain(string key)
+        {
+            return Find(key) != null;
+        }
+
+        /// <summary>
+        /// The value of the key converted to T; default(T) for a missing key.
+        /// </summary>
+        public T GetDictVal<T>(string key)
+        {
+            ValueItem item = Find(key);
+            if (item == null || item.Value == null)
+                return default(T);
+            return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(null, CultureInfo.InvariantCulture, item.Value);
+        }
+
+        public void SetDictVal(string key, string value)
+        {
+            ValueItem item = Find(key);
+            if (item == null)
+                Add(key, value);
+            else
+                item.Value = value;
+        }
+
+        public void Add(string key, string value)
+        {
+            Add(new ValueItem { Key = key, Value = value });
+        }
+
+        public bool Remove(string key)
+        {
+            return RemoveAll(item => item.Key == key) > 0;
+        }
+
+        private ValueItem Find(string key)
+        {
+            return Find(item => item.Key == key);
+        }
+    }
+}
