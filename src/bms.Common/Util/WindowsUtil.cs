@@ -1,100 +1,77 @@
 using System;
-using System.Collections.Generic;
-using bms.Common.Model;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using System.Security.Principal;
+using Microsoft.Win32.SafeHandles;
 
 namespace bms.Common.Util
 {
     /// <summary>
-    /// Windows accounts.
+    /// Windows accounts, given as DOMAIN\name ("." or no domain for this machine).
     /// </summary>
     public static class WindowsUtil
     {
+        private const int LOGON32_LOGON_INTERACTIVE = 2;
+        private const int LOGON32_LOGON_NETWORK = 3;
+        private const int LOGON32_LOGON_BATCH = 4;
+        private const int LOGON32_PROVIDER_DEFAULT = 0;
+
+        [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+        private static extern bool LogonUser(string userName, string domain, string password, int logonType, int logonProvider, out SafeAccessTokenHandle token);
+
+        /// <summary>
+        /// True when Windows accepts the account's password.
+        /// </summary>
         public static bool TestNTAccount(string user, string password)
         {
-            throw new NotImplementedException();
+            SafeAccessTokenHandle token;
+            if (!TryLogon(user, password, LOGON32_LOGON_NETWORK, out token))
+                return false;
+            token.Dispose();
+            return true;
         }
 
+        /// <summary>
+        /// True when the account logs on and is a member of BUILTIN\Administrators.
+        /// </summary>
         public static bool IsAdmin(string user, string password)
         {
-            throw new NotImplementedException();
-        }
-    }
-
-    /// <summary>
-    /// Searches of the directory (LDAP or AD).
-    /// </summary>
-    public static class LDAPADUtil
-    {
-        public static List<string> GetLDAPGroup(LDAPConfig ldap, string userName)
-        {
-            throw new NotImplementedException();
+            SafeAccessTokenHandle token;
+            // A batch logon gives the full token, which UAC does not filter.
+            if (!TryLogon(user, password, LOGON32_LOGON_BATCH, out token))
+                return false;
+            using (token)
+            using (WindowsIdentity identity = new WindowsIdentity(token.DangerousGetHandle()))
+            {
+                return new WindowsPrincipal(identity).IsInRole(WindowsBuiltInRole.Administrator);
+            }
         }
 
-        public static List<string> GetLDAPUserLimit(LDAPConfig ldap, int max, string filter, int x)
+        /// <summary>
+        /// Runs the action as the account; a refused logon throws Win32Exception.
+        /// </summary>
+        internal static void RunAs(string user, string password, Action action)
         {
-            throw new NotImplementedException();
+            SafeAccessTokenHandle token;
+            if (!TryLogon(user, password, LOGON32_LOGON_INTERACTIVE, out token))
+                throw new Win32Exception(Marshal.GetLastWin32Error());
+            using (token)
+            {
+                WindowsIdentity.RunImpersonated(token, action);
+            }
         }
 
-        public static List<string> GetLDAPAuthorities(LDAPConfig ldap, int max, string filter)
+        private static bool TryLogon(string user, string password, int logonType, out SafeAccessTokenHandle token)
         {
-            throw new NotImplementedException();
-        }
-
-        public static string GetLDAPGroupDNByUserDN(LDAPConfig ldap, string s, string userDN, ref string groupName)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    /// <summary>
-    /// Memory of the machine and its processes.
-    /// </summary>
-    public static class MemoryUtil
-    {
-        public struct MEMORYSTATUS
-        {
-            public ulong dwTotalPhys;
-        }
-
-        public static ulong GetAvailMemory()
-        {
-            throw new NotImplementedException();
-        }
-
-        public static int GetPhisicalMemory()
-        {
-            throw new NotImplementedException();
-        }
-
-        public static MEMORYSTATUS GetMemoryInfo()
-        {
-            throw new NotImplementedException();
-        }
-
-        public static int GetProcessMemory(int processId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static int GetProcessMemory(string processName)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static string GetCommandLineOfProcess(string processName, ref int processId)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    /// <summary>
-    /// Commands run through WMI.
-    /// </summary>
-    public static class CommandUtil
-    {
-        public static void ExecuteWMICMDNoWait(string cmd)
-        {
-            throw new NotImplementedException();
+            string domain = null;
+            string name = user ?? "";
+            int slash = name.IndexOf('\\');
+            if (slash >= 0)
+            {
+                domain = name.Substring(0, slash);
+                name = name.Substring(slash + 1);
+            }
+            return LogonUser(name, domain, password, logonType, LOGON32_PROVIDER_DEFAULT, out token);
         }
     }
 }
