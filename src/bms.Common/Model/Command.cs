@@ -16,6 +16,11 @@ namespace bms.Common.Model
         [XmlAttribute]
         public string Name { get; set; }
 
+        /// <summary>
+        /// The program, with environment variables such as %NORMALIZE_BI_HOME%.
+        /// </summary>
+        public string FileName { get; set; }
+
         public ValueDict Parameters { get; set; }
     }
 }
