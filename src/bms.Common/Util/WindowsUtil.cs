@@ -63,8 +63,9 @@ namespace bms.Common.Util
 
         private static bool TryLogon(string user, string password, int logonType, out SafeAccessTokenHandle token)
         {
-            string domain = null;
             string name = user ?? "";
+            // LogonUser takes a null domain only with a UPN (name@domain); "." is this machine.
+            string domain = name.Contains("@") ? null : ".";
             int slash = name.IndexOf('\\');
             if (slash >= 0)
             {
