@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
+using System.Data.OracleClient;
+using System.Text;
 using bms.Common.Model;
 using SOLDERA.NormalizeBI.Model;
 
@@ -8,19 +11,64 @@ namespace SOLDERA.NormalizeBI.Setup.BLL
     public static partial class NormalizeBIBLL
     {
         #region Upgrade files
+        /// <summary>
+        /// The Publish database's table of stored files: FILE_NAME (the file's name), IS_FOLDER
+        /// (1 for a folder entry, else 0) and FILE_CONTENT (the file's bytes).
+        /// </summary>
+        private const string UpgradeFilesTable = "ANALYZE_FILES";
+
+        /// <summary>
+        /// True when the database's catalog holds the table (for Oracle: among the user's tables).
+        /// </summary>
         public static bool IsUpgradeFileTabExist(DBConnectionBase db, string table)
         {
-            throw new NotImplementedException();
+            return Check(db, connection =>
+            {
+                string sql = connection is OracleConnection
+                    ? "SELECT COUNT(*) FROM USER_TABLES WHERE TABLE_NAME = :name"
+                    : "SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = @name";
+                using (DbCommand command = Command(connection, sql, "name", table))
+                {
+                    return Convert.ToInt32(command.ExecuteScalar()) > 0;
+                }
+            });
         }
 
+        /// <summary>
+        /// The stored content of the named file (or folder entry) as a hexadecimal string of its
+        /// bytes; null when there is none.
+        /// </summary>
         public static string FindUpgradeFiles(DBConnectionBase db, bool isFolder, string fileName)
         {
-            throw new NotImplementedException();
+            string content = null;
+            Check(db, connection =>
+            {
+                string p = connection is OracleConnection ? ":" : "@";
+                string sql = string.Format("SELECT FILE_CONTENT FROM {0} WHERE FILE_NAME = {1}name AND IS_FOLDER = {1}folder", UpgradeFilesTable, p);
+                using (DbCommand command = Command(connection, sql, "name", fileName, "folder", isFolder ? 1 : 0))
+                {
+                    byte[] bytes = command.ExecuteScalar() as byte[];
+                    if (bytes != null)
+                        content = BitConverter.ToString(bytes).Replace("-", "");
+                }
+                return true;
+            });
+            return content;
         }
 
+        /// <summary>
+        /// The text (UTF-8, byte order mark dropped) of a hexadecimal string of bytes, with or
+        /// without a "0x" prefix.
+        /// </summary>
         public static string ConvertBinaryToString(string content)
         {
-            throw new NotImplementedException();
+            if (content == null)
+                return null;
+            string hex = content.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? content.Substring(2) : content;
+            byte[] bytes = new byte[hex.Length / 2];
+            for (int i = 0; i < bytes.Length; i++)
+                bytes[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
+            return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
         }
         #endregion
     }
