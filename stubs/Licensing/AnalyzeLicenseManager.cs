@@ -9,9 +9,7 @@ namespace Licensing
     public enum LicenseState
     {
         NotRegistered,
-        Active,
-        Invalid,
-        Expired
+        Invalid
     }
 
     /// <summary>

@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Data.Common;
 using System.Data.OracleClient;
 using System.Text;
 using bms.Common.Model;
-using SOLDERA.NormalizeBI.Model;
 
 namespace SOLDERA.NormalizeBI.Setup.BLL
 {
@@ -22,16 +20,7 @@ namespace SOLDERA.NormalizeBI.Setup.BLL
         /// </summary>
         public static bool IsUpgradeFileTabExist(DBConnectionBase db, string table)
         {
-            return Check(db, connection =>
-            {
-                string sql = connection is OracleConnection
-                    ? "SELECT COUNT(*) FROM USER_TABLES WHERE TABLE_NAME = :name"
-                    : "SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = @name";
-                using (DbCommand command = Command(connection, sql, "name", table))
-                {
-                    return Convert.ToInt32(command.ExecuteScalar()) > 0;
-                }
-            });
+            return Check(db, connection => TableExists(connection, table));
         }
 
         /// <summary>
@@ -40,20 +29,16 @@ namespace SOLDERA.NormalizeBI.Setup.BLL
         /// </summary>
         public static string FindUpgradeFiles(DBConnectionBase db, bool isFolder, string fileName)
         {
-            string content = null;
-            Check(db, connection =>
+            return Check(db, connection =>
             {
                 string p = connection is OracleConnection ? ":" : "@";
                 string sql = string.Format("SELECT FILE_CONTENT FROM {0} WHERE FILE_NAME = {1}name AND IS_FOLDER = {1}folder", UpgradeFilesTable, p);
                 using (DbCommand command = Command(connection, sql, "name", fileName, "folder", isFolder ? 1 : 0))
                 {
                     byte[] bytes = command.ExecuteScalar() as byte[];
-                    if (bytes != null)
-                        content = BitConverter.ToString(bytes).Replace("-", "");
+                    return bytes == null ? null : BitConverter.ToString(bytes).Replace("-", "");
                 }
-                return true;
             });
-            return content;
         }
 
         /// <summary>

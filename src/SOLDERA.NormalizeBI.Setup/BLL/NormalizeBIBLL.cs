@@ -129,21 +129,7 @@ namespace SOLDERA.NormalizeBI.Setup.BLL
         private static PentahoLicense ToPentahoLicense(LicenseInfo info)
         {
             PentahoLicense license = new PentahoLicense { Begin = info.Begin, Expiration = info.Expiration };
-            switch (info.State)
-            {
-                case LicenseState.Active:
-                    license.Status = LicenseStatus.Active;
-                    break;
-                case LicenseState.Expired:
-                    license.Status = LicenseStatus.Expired;
-                    break;
-                case LicenseState.Invalid:
-                    license.Status = LicenseStatus.InvalidLicense;
-                    break;
-                default:
-                    license.Status = LicenseStatus.NotRegistered;
-                    break;
-            }
+            license.Status = info.State == LicenseState.Invalid ? LicenseStatus.InvalidLicense : LicenseStatus.NotRegistered;
             return license;
         }
         #endregion
