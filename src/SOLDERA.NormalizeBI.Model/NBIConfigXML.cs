@@ -30,13 +30,11 @@ namespace SOLDERA.NormalizeBI.Model
         }
 
         /// <summary>
-        /// Writes the configuration back to the file it was loaded from (beside the program for
-        /// one that was not loaded).
+        /// Writes the configuration back to the file it was loaded from.
         /// </summary>
         public static void SaveXml(NBIConfig config)
         {
-            string file = config.FileName ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigFileName);
-            File.WriteAllText(file, ToXML(config));
+            File.WriteAllText(config.FileName, ToXML(config));
         }
 
         /// <summary>

@@ -50,12 +50,9 @@ namespace SOLDERALog
             PatternLayout layout = new PatternLayout("%date [%thread] %-5level %logger - %message%newline%exception");
             layout.ActivateOptions();
 
-            RollingFileAppender appender = new RollingFileAppender();
+            FileAppender appender = new FileAppender();
             appender.File = Path.Combine(NormalizeBIBLL.GetInstallPath() ?? "", "Log", "setup.log");
             appender.AppendToFile = true;
-            appender.RollingStyle = RollingFileAppender.RollingMode.Size;
-            appender.MaxSizeRollBackups = 5;
-            appender.MaximumFileSize = "10MB";
             appender.LockingModel = new FileAppender.MinimalLock();
             appender.Layout = layout;
             appender.ActivateOptions();

@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Globalization;
 using System.Xml.Serialization;
+using bms.Common.Util;
 
 namespace bms.Common.Model
 {
@@ -21,6 +19,7 @@ namespace bms.Common.Model
     /// <summary>
     /// An ordered, XML-serializable list of keys and text values.
     /// </summary>
+    [XmlRoot("ValueDict")]
     public class ValueDict : List<ValueItem>
     {
         /// <summary>
@@ -42,14 +41,12 @@ namespace bms.Common.Model
         }
 
         /// <summary>
-        /// The value of the key converted to T; default(T) for a missing key.
+        /// The value of the key converted to T; default(T) for a missing key or an empty value.
         /// </summary>
         public T GetDictVal<T>(string key)
         {
             ValueItem item = Find(key);
-            if (item == null || item.Value == null)
-                return default(T);
-            return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(null, CultureInfo.InvariantCulture, item.Value);
+            return item == null ? default(T) : CommonUtil.GetObjTranNull<T>(item.Value);
         }
 
         public void SetDictVal(string key, string value)
