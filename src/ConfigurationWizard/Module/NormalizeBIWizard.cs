@@ -509,19 +509,18 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
             {
                 this.DWDBway = value;
                 // The stored NormalizeDW text is not the same as the enum name: New is stored as
-                // "Create", Existing as "Generate" and GenerateScripte as "Exists". The
-                // constructor reads it back with a different mapping, so change both places
-                // together.
+                // "Create", Existing as "Exists" and GenerateScripte as "Generate". The
+                // constructor reads it back, so change both places together.
                 switch (value)
                 {
                     case DWDBWay.New:
                         CurrentNormalizeConfig.NBI.NormalizeDW = "Create";
                         break;
                     case DWDBWay.Existing:
-                        CurrentNormalizeConfig.NBI.NormalizeDW = "Generate";
+                        CurrentNormalizeConfig.NBI.NormalizeDW = "Exists";
                         break;
                     case DWDBWay.GenerateScripte:
-                        CurrentNormalizeConfig.NBI.NormalizeDW = "Exists";
+                        CurrentNormalizeConfig.NBI.NormalizeDW = "Generate";
                         break;
                 }
 
@@ -1484,8 +1483,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                     ServicePasswordConfirm = ServicePassword;
                 }
 
-                // Reads "generate" as GenerateScripte and "exists" as Existing, which is the
-                // opposite of what the DWDatabaseWay setter writes.
+                // Reads "generate" as GenerateScripte and "exists" as Existing, as the
+                // DWDatabaseWay setter writes them.
                 string s = CurrentNormalizeConfig.NBI.NormalizeDW.Trim().ToLower();
                 switch (s)
                 {
