@@ -39,12 +39,6 @@ namespace GifImageLib
             set { SetValue(GifSourceProperty, value); }
         }
 
-        public new event RoutedEventHandler ImageFailed
-        {
-            add { AddHandler(ImageFailedEvent, value); }
-            remove { RemoveHandler(ImageFailedEvent, value); }
-        }
-
         private static void OnGifSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((GifImage)d).Load((string)e.NewValue);

@@ -1,5 +1,5 @@
 // Stand-in for the HTML to XAML converter library: converts the small HTML subset that the
-// wizard's own texts and messages use (plain text, p, br, b/strong, i/em, ul/li, a) into a
+// wizard's own texts and messages use (plain text, p, br, b/strong, i, ul/li, a) into a
 // FlowDocument (or Section) XAML string that XamlReader.Load accepts.
 using System.Net;
 using System.Text;
@@ -45,7 +45,6 @@ namespace MarkupConverter
                 switch (tag)
                 {
                     case "p":
-                    case "div":
                         CloseParagraph(xaml, ref inParagraph, inlines);
                         break;
                     case "br":
@@ -57,7 +56,6 @@ namespace MarkupConverter
                         Inline(xaml, ref inParagraph, inlines, closing, "Bold", "<Bold>");
                         break;
                     case "i":
-                    case "em":
                         Inline(xaml, ref inParagraph, inlines, closing, "Italic", "<Italic>");
                         break;
                     case "a":
@@ -67,7 +65,6 @@ namespace MarkupConverter
                             uri.Length > 0 ? "<Hyperlink NavigateUri=\"" + Escape(uri) + "\">" : "<Hyperlink>");
                         break;
                     case "ul":
-                    case "ol":
                         CloseParagraph(xaml, ref inParagraph, inlines);
                         if (closing)
                         {
@@ -80,7 +77,7 @@ namespace MarkupConverter
                         else
                         {
                             // Each list holds an open ListItem until the next li or the list end.
-                            xaml.Append(tag == "ul" ? "<List MarkerStyle=\"Disc\"><ListItem>" : "<List MarkerStyle=\"Decimal\"><ListItem>");
+                            xaml.Append("<List MarkerStyle=\"Disc\"><ListItem>");
                             listDepth++;
                         }
                         break;

@@ -41,10 +41,10 @@ namespace ConfigurationWizard.Tests
 
             string[] tomcat = service.Commands[0].Parameters.Select(p => p.Key).ToArray();
             Assert.Equal(new[] { "-server", "-XX:PermSize", "-XX:MaxPermSize", "-Xmx3072m", "-Xms1024m" }, tomcat);
-            Assert.Equal("256m", service.Commands[0].Parameters["-XX:PermSize"]);
+            Assert.Equal("256m", service.Commands[0].Parameters.GetDictVal<string>("-XX:PermSize"));
             string[] search = service.Commands[1].Parameters.Select(p => p.Key).ToArray();
             Assert.Equal(new[] { "-server", "-XX:PermSize", "-XX:MaxPermSize", "-Xmx4096m", "-Xms4095m" }, search);
-            Assert.Equal("1024m", service.Commands[1].Parameters["-XX:MaxPermSize"]);
+            Assert.Equal("1024m", service.Commands[1].Parameters.GetDictVal<string>("-XX:MaxPermSize"));
         }
     }
 }

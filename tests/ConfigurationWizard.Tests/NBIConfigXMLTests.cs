@@ -31,7 +31,7 @@ namespace ConfigurationWizard.Tests
                 Assert.Equal("ORCL", publish.SID);
                 Assert.Equal((uint?)1521, publish.Port);
                 Assert.Equal(ConnectionType.Oracle, publish.ConnectionType);
-                Assert.Equal("x", again.NBI.Service.Commands[1].Parameters["-Xmx0m"]);
+                Assert.Equal("x", again.NBI.Service.Commands[1].Parameters.GetDictVal<string>("-Xmx0m"));
                 Assert.Equal(InstallState.Installation_Success, again.NBI.UserConsoleInstallState);
                 Assert.Equal(NBIConfigXML.ToXML(config), NBIConfigXML.ToXML(again));
             }

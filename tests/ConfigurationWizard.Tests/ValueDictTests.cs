@@ -32,7 +32,7 @@ namespace ConfigurationWizard.Tests
             dict.SetDictVal("ServiceUserNameDN", "cn=svc");
 
             Assert.Equal(2, dict.Count);
-            Assert.Equal("cn=admins", dict["ServiceUserRoleDN"]);
+            Assert.Equal("cn=admins", dict.GetDictVal<string>("ServiceUserRoleDN"));
             Assert.Equal("ServiceUserNameDN", dict[1].Key);
         }
 

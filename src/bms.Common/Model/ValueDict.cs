@@ -23,15 +23,10 @@ namespace bms.Common.Model
     public class ValueDict : List<ValueItem>
     {
         /// <summary>
-        /// The value of the key; setting a missing key adds it at the end.
+        /// Sets the value of the key; a missing key is added at the end.
         /// </summary>
         public string this[string key]
         {
-            get
-            {
-                ValueItem item = Find(key);
-                return item == null ? null : item.Value;
-            }
             set { SetDictVal(key, value); }
         }
 
