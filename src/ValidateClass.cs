@@ -794,9 +794,7 @@ namespace SOLDERA.NormalizeBI
                     }
                     else
                     {
-                        // This reuses the publish database message text for a failed warehouse
-                        // connection.
-                        NormalizeBIWizard.GetInstance().ValidateMessage = Resource.ValidateClass_ValidatePublishDB_;
+                        NormalizeBIWizard.GetInstance().ValidateMessage = String.Format(Resource.ValidateClass_ValidatePublishDB_Connect_to__0__failed_, NormalizeBIWizard.GetInstance().NormalizeDWDB.Host);
                         return false;
                     }
                 }
@@ -925,7 +923,7 @@ namespace SOLDERA.NormalizeBI
                 }
                 else
                 {
-                    NormalizeBIWizard.GetInstance().ValidateMessage = Resource.ValidateClass_ValidatePublishDB_;
+                    NormalizeBIWizard.GetInstance().ValidateMessage = String.Format(Resource.ValidateClass_ValidatePublishDB_Connect_to__0__failed_, NormalizeBIWizard.GetInstance().NormalizeDWDB.Host);
 
                     return false;
                 }
