@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using bms.Common.Component;
 using bms.Common.Model;
 using SOLDERA.NormalizeBI.Model;
@@ -55,6 +56,7 @@ namespace ConfigurationWizard.Tests
         {
             List<string> events = new List<string>();
             NBIConfig config = Shipped();
+            config.NBI.ContainAnalyzeLicense = true;
             WorkerMgr installer = Installer(config, events, "/bin/true", "/nonexistent/daemon", "/bin/echo");
 
             installer.DoWorkList();
@@ -62,16 +64,45 @@ namespace ConfigurationWizard.Tests
             Assert.Equal(new[] { "started 0", "finished 0 Finished_SUCCESS", "started 1", "finished 1 Warning error", "state Installation_Failed", "completed error" }, events);
             Assert.Equal(WorkState.Waiting, installer.WorkerList[2].State);
             Assert.Equal(InstallState.Installation_Failed, config.NBI.UserConsoleInstallState);
+            Assert.Equal(InstallState.Installation_Failed, config.NBI.AnalyzeInstallState);
+        }
+
+        private class AbortedItem : WorkItemBase
+        {
+            public AbortedItem() : base(0) { }
+
+            protected override void DoWork()
+            {
+                Thread.CurrentThread.Abort();
+            }
+        }
+
+        [Fact]
+        public void AnAbortedRunIsRecordedAsCanceled()
+        {
+            NBIConfig config = Shipped();
+            WorkerMgr installer = new WorkerMgr(config.NBI);
+            installer.WorkerList.Add(new AbortedItem());
+            Thread run = new Thread(installer.DoWorkList);
+            run.Start();
+            run.Join();
+
+            Assert.Equal(InstallState.Canceled, config.NBI.UserConsoleInstallState);
         }
 
         [Fact]
         public void NothingChangedGivesNoSteps()
         {
-            NBIConfig current = Shipped();
-            Assert.Empty(new InstallNormalizeBI(current.NBI, ChangeMonitor.CompareNormalizeBI(Shipped(), current)).Installer.WorkerList);
+            NBIConfig last = Shipped(), current = Shipped();
+            last.NBI.UserConsoleInstallState = current.NBI.UserConsoleInstallState = InstallState.Installation_Success;
+            Assert.Empty(new InstallNormalizeBI(current.NBI, ChangeMonitor.CompareNormalizeBI(last, current)).Installer.WorkerList);
+
+            // After a failed run, the same configuration is installed again.
+            last.NBI.UserConsoleInstallState = current.NBI.UserConsoleInstallState = InstallState.Installation_Failed;
+            Assert.Equal(2, new InstallNormalizeBI(current.NBI, ChangeMonitor.CompareNormalizeBI(last, current)).Installer.WorkerList.Count);
 
             current.NBI.IISWebSite = "Other";
-            ChangeMonitor changes = ChangeMonitor.CompareNormalizeBI(Shipped(), current);
+            ChangeMonitor changes = ChangeMonitor.CompareNormalizeBI(last, current);
             Assert.Equal(new[] { "IISWebSite" }, changes.Changes);
             Assert.Equal(2, new InstallNormalizeBI(current.NBI, changes).Installer.WorkerList.Count);
             Assert.Equal(2, new InstallNormalizeBI(current.NBI, ChangeMonitor.CompareNormalizeBI(null, current)).Installer.WorkerList.Count);

@@ -79,8 +79,7 @@ namespace ConfigurationWizard.Tests
         [Fact]
         public void StoredBinaryContentTurnsBackIntoText()
         {
-            Assert.Equal("<NBI/>", NormalizeBIBLL.ConvertBinaryToString("0xEFBBBF3C4E42492F3E"));
-            Assert.Equal("<NBI/>", NormalizeBIBLL.ConvertBinaryToString("3c4e42492f3e"));
+            Assert.Equal("<NBI/>", NormalizeBIBLL.ConvertBinaryToString("efbbbf3c4e42492f3e"));
         }
     }
 }

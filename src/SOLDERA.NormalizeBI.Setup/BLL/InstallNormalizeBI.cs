@@ -48,15 +48,15 @@ namespace SOLDERA.NormalizeBI.Setup.BLL
     }
 
     /// <summary>
-    /// The installer of the User Console: one step per command of the service, when anything
-    /// changed.
+    /// The installer of the User Console: one step per command of the service, unless nothing
+    /// changed since a successful install.
     /// </summary>
     public class InstallNormalizeBI
     {
         public InstallNormalizeBI(NormalizeBIConfig nbi, ChangeMonitor changes)
         {
             Installer = new WorkerMgr(nbi);
-            if (changes.Changes.Count == 0)
+            if (changes.Changes.Count == 0 && nbi.UserConsoleInstallState == InstallState.Installation_Success)
                 return;
             foreach (Command command in nbi.Service.Commands)
                 Installer.WorkerList.Add(new CommandWorkItem(Installer.WorkerList.Count, command, nbi.Service));

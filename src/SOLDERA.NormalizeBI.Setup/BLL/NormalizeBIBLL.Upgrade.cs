@@ -42,17 +42,15 @@ namespace SOLDERA.NormalizeBI.Setup.BLL
         }
 
         /// <summary>
-        /// The text (UTF-8, byte order mark dropped) of a hexadecimal string of bytes, with or
-        /// without a "0x" prefix.
+        /// The text (UTF-8, byte order mark dropped) of a hexadecimal string of bytes.
         /// </summary>
         public static string ConvertBinaryToString(string content)
         {
             if (content == null)
                 return null;
-            string hex = content.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? content.Substring(2) : content;
-            byte[] bytes = new byte[hex.Length / 2];
+            byte[] bytes = new byte[content.Length / 2];
             for (int i = 0; i < bytes.Length; i++)
-                bytes[i] = Convert.ToByte(hex.Substring(2 * i, 2), 16);
+                bytes[i] = Convert.ToByte(content.Substring(2 * i, 2), 16);
             return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
         }
         #endregion

@@ -46,13 +46,6 @@ namespace SOLDERA.NormalizeBI.Setup.BLL.WorkItem
             {
                 RunningMessage = string.Format("Started {0} (process {1})", fileName, process.Id);
             }
-            Message = command.Name + ": done";
-        }
-
-        protected internal override void Failed(Exception ex)
-        {
-            base.Failed(ex);
-            Message = command.Name + ": failed";
         }
 
         private static string Argument(ValueItem parameter)

@@ -60,8 +60,9 @@ namespace SOLDERA.NormalizeBI.Setup.BLL.WorkItem
 
         /// <summary>
         /// Runs the items in order and stops at the first failure, which marks its item Warning.
-        /// Then the configuration's User Console state becomes Installation_Success or
-        /// Installation_Failed, and WorkerCompleted reports the failure, if any.
+        /// Then the configuration's User Console state (and the Analyze state, with that licence)
+        /// becomes Installation_Success, Installation_Failed or Canceled (the thread was
+        /// aborted), and WorkerCompleted reports the failure, if any.
         /// </summary>
         public void DoWorkList()
         {
@@ -79,7 +80,7 @@ namespace SOLDERA.NormalizeBI.Setup.BLL.WorkItem
                     item.State = WorkState.Warning;
                     item.Failed(ex);
                     Raise(WorkItemFinished, item, ex);
-                    Complete(InstallState.Installation_Failed, ex);
+                    Complete(ex is ThreadAbortException ? InstallState.Canceled : InstallState.Installation_Failed, ex);
                     return;
                 }
                 item.State = WorkState.Finished_SUCCESS;
@@ -91,6 +92,8 @@ namespace SOLDERA.NormalizeBI.Setup.BLL.WorkItem
         private void Complete(InstallState state, Exception failure)
         {
             nbi.UserConsoleInstallState = state;
+            if (nbi.ContainAnalyzeLicense)
+                nbi.AnalyzeInstallState = state;
             InstallState_Changed changed = InstallStateChanged;
             if (changed != null)
                 changed(new InstallEventArgs(), this);
