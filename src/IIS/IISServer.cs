@@ -20,8 +20,6 @@ namespace IIS
             get
             {
                 string windir = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
-                if (string.IsNullOrEmpty(windir))
-                    windir = Environment.GetEnvironmentVariable("WINDIR") ?? "";
                 string system = Environment.Is64BitOperatingSystem && !Environment.Is64BitProcess ? "Sysnative" : "System32";
                 return Path.Combine(windir, system, "inetsrv", "config", "applicationHost.config");
             }

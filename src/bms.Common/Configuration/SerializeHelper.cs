@@ -31,8 +31,7 @@ namespace bms.Common.Configuration
         public static T DeSerilizeObjectByXMLString<T>(string xml)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
-            XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-            using (XmlReader reader = XmlReader.Create(new StringReader(xml), settings))
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml)))
             {
                 return (T)serializer.Deserialize(reader);
             }
