@@ -32,15 +32,14 @@ namespace SOLDERA.NormalizeBI
         {
             // A null value makes da.Length throw, and so does a null SourceString.
             string da = (string)value;
-            // This guard keeps the Substring call below from throwing when the confirmation is
-            // longer than SourceString.
+            // A confirmation longer than SourceString cannot match it.
             if (da.Length > sourceString.Length)
             {
                 SOLDERALogger.SETUP.Error("UI: " + Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_"));
                 return new ValidationResult(false, Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_"));
             }
             // validate if the passwords is the same
-            if (da == sourceString.Substring(0, da.Length))
+            if (da == sourceString)
                 return ValidationResult.ValidResult;
             else
             {

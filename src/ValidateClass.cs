@@ -110,12 +110,11 @@ namespace SOLDERA.NormalizeBI
                     return false;
 
                 }
-                // A failure here returns false without setting ValidateMessage, so the page can
-                // show an empty message. ValidateNativeIISAvalid is the variant that publishes the
-                // text.
+                // A failure here shows the message that ValidateNativeIIS returns.
                 String validResultOfNativeIIS = ValidateNativeIIS();
                 if (!String.IsNullOrWhiteSpace(validResultOfNativeIIS))
                 {
+                    NormalizeBIWizard.GetInstance().ValidateMessage = validResultOfNativeIIS;
                     return false;
                 }
                 if (!NormalizeBIBLL.IISExists())
@@ -1092,8 +1091,7 @@ namespace SOLDERA.NormalizeBI
         /// <summary>
         /// Writes the certificate text to a temp file, then imports it into the local store. The
         /// result is true for success, false for a failed import while SSL is on, and null for a
-        /// failed import while SSL is off. On success the result is whatever IsCertificateSucceed
-        /// already holds, because this method does not set it to true.
+        /// failed import while SSL is off.
         /// </summary>
         public static bool? RegisterCertificate(string cInfo, string Extension)
         {
@@ -1118,6 +1116,8 @@ namespace SOLDERA.NormalizeBI
                     else
                         NormalizeBIWizard.GetInstance().MyLDAP.IsCertificateSucceed = null;
                 }
+                else
+                    NormalizeBIWizard.GetInstance().MyLDAP.IsCertificateSucceed = true;
 
                 SOLDERALogger.SETUP.InfoFormat("Certificate is imported? [{0}]", NormalizeBIWizard.GetInstance().MyLDAP.IsCertificateSucceed);
             }

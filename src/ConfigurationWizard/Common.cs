@@ -47,7 +47,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
             SOLDERALogger.SETUP.InfoFormat("the version file is [{0}]", folder);
             if (System.IO.File.Exists(folder))
             {
-                using (StreamReader sr = new StreamReader(new FileStream(folder, FileMode.Open)))
+                using (StreamReader sr = new StreamReader(new FileStream(folder, FileMode.Open, FileAccess.Read)))
                 {
                     version = sr.ReadToEnd();
                     // Strips every line break, so a trailing newline stays out of the title, and a

@@ -93,10 +93,10 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
         {
             try
             {
-                // On the last page, a Next labelled Finish ends the process with exit code 1.
+                // On the last page, a Next labelled Finish ends the process with exit code 0.
                 if (btnNext.Content == Common.GetValueFromXAML("finish"))
                 {
-                    Environment.Exit(1);
+                    Environment.Exit(0);
                     return;
                 }
                 // Locks Next and clears the old message before any check, so a second click cannot
@@ -120,7 +120,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
                      
                     // A password confirmation error gets its own message. Any other field error
                     // gets the generic message.
-                    if (NormalizeBIWizard.GetInstance().ValidationError != null && NormalizeBIWizard.GetInstance().ValidationError.ErrorContent.ToString().Trim().ToLower().Contains(Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_")))
+                    if (NormalizeBIWizard.GetInstance().ValidationError != null && NormalizeBIWizard.GetInstance().ValidationError.ErrorContent.ToString().Trim().ToLower().Contains(Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_").ToLower()))
                     {
                         NormalizeBIWizard.GetInstance().ValidateMessage = Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_");
                     }
@@ -307,7 +307,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
                     SOLDERALogger.SETUP.Error(string.Format("UI: Run {0}: ", Common.GetValueFromXAML("ConsoleURl")), ep);
                 }
                 Thread.Sleep(1000);
-                System.Environment.Exit(1);
+                System.Environment.Exit(0);
             }
             Message m = new Message(Common.GetWizardTitle(), Common.GetValueFromXAML("confirmclose"), MessageBoxType.YesNo);
             m.ShowDialog();
@@ -325,7 +325,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
                         NormalizeBIWizard.GetInstance().SaveXml();
                     }
                 } 
-                // Exits with the current ExitCode, unlike the Finish paths, which exit with 1.
+                // Exits with the current ExitCode; the Finish paths exit with 0.
                 System.Environment.Exit(System.Environment.ExitCode);
             }
         }
@@ -348,7 +348,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
                 NormalizeBIWizard.GetInstance().SubTitle = currentstep.Title;
                 if (NextValidate.IsValid(currentstep as UserControl))
                     NormalizeBIWizard.GetInstance().NextEnable = true;
-                btnNext.Content = "Next";
+                btnNext.Content = Common.GetValueFromXAML("Next");
                 btnNext.Visibility = Visibility.Visible;
                 // Back is hidden only on the first page, the one with no PreStep.
                 if (currentstep.PreStep == null)

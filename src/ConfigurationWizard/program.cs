@@ -25,8 +25,7 @@ class program
             App app = new App();
             app.StartupUri = new Uri("MainWindow.xaml", UriKind.RelativeOrAbsolute);
             app.InitializeComponent();
-            // Run returns when the application shuts down; the finally then forces exit code 1 on
-            // every path, including a normal close.
+            // Run returns when the application shuts down; the finally then exits with code 0.
             app.Run();
         }
         catch (Exception ex)
@@ -46,7 +45,7 @@ class program
         }
         finally
         {
-            Environment.Exit(1);
+            Environment.Exit(0);
         }
     }
     /// <summary>

@@ -219,7 +219,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
                 {
                     // A validation error that mentions password confirmation gets its own message.
                     // Every other failure gets the generic message.
-                    if (NormalizeBIWizard.GetInstance().ValidationError != null && NormalizeBIWizard.GetInstance().ValidationError.ErrorContent.ToString().Trim().ToLower().Contains(Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_")))
+                    if (NormalizeBIWizard.GetInstance().ValidationError != null && NormalizeBIWizard.GetInstance().ValidationError.ErrorContent.ToString().Trim().ToLower().Contains(Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_").ToLower()))
                     {
                         NormalizeBIWizard.GetInstance().ValidateMessage = Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_");
                     }

@@ -224,10 +224,9 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
                 {
                     SOLDERALogger.SETUP.Error("UI: " + e.Exception);
                     // Work items finish on the installer's thread, so the failure dialog is posted
-                    // to the UI thread. BeginInvoke returns at once, so InstallMessage is normally
-                    // set before the queued handler reads it.
-                    this.Dispatcher.BeginInvoke(new isSucceedDelegate(installer_WorkItemFinishedHandler), false);
+                    // to the UI thread, after InstallMessage is set for it to read.
                     NormalizeBIWizard.GetInstance().InstallMessage = e.Exception.Message;
+                    this.Dispatcher.BeginInvoke(new isSucceedDelegate(installer_WorkItemFinishedHandler), false);
                 }
                 WorkItemBase workItem = (WorkItemBase)obj;
                 if (workItem != null)
@@ -311,7 +310,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
                 }
                 else
                 {
-                    Message dlg = new Message(Common.GetWizardTitle(), Common.GetValueFromXAML("installationsuccessfinish"));
+                    Message dlg = new Message(Common.GetWizardTitle(), Common.GetValueFromXAML("installationfailed"));
                     dlg.ShowDialog();
                     return;
                 }

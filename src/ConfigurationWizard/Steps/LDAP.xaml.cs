@@ -338,16 +338,18 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
                 SOLDERALogger.SETUP.Error(Resource.LDAP_asyncWorker_WorkFinished_UI__Importing_certificate_thread_is_canceled_);
             }
 
-            this.Dispatcher.BeginInvoke(new WorkFinishDelegate(WorkItemFinished), isSucced);
+            this.Dispatcher.BeginInvoke(new Action<bool, AsyncWorker>(WorkItemFinished), isSucced, sender);
 
         }
 
-        private void WorkItemFinished(bool isSuccess)
+        private void WorkItemFinished(bool isSuccess, AsyncWorker worker)
         {
             // Runs on the UI thread after the worker ends, clearing the importing flag that the
-            // worker's finally block set to true.
-            NormalizeBIWizard.GetInstance().MyLDAP.ImportingCertificate = false;
-            asyncWorker.Dispose();
+            // worker's finally block set to true. A worker cancelled and replaced by a newer import
+            // leaves the flag and the newer worker alone.
+            if (worker == asyncWorker)
+                NormalizeBIWizard.GetInstance().MyLDAP.ImportingCertificate = false;
+            worker.Dispose();
         }
 
         private void asyncWorker_WorkStarted(object sender, AsyncWorkerEventArgs e)

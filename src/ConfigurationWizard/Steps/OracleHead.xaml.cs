@@ -247,17 +247,6 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
             {
                 NormalizeBIWizard.GetInstance().NextEnable = false;
             }
-
-            // The connection fields, the radio buttons and the user sub-control are all disabled
-            // after loading, so on this page they are read-only.
-            textBox1.IsEnabled = false;
-            textBox2.IsEnabled = false;
-            txtSID.IsEnabled = false;
-            txtServiceName.IsEnabled = false;
-            rbtServiceName.IsEnabled = false;
-            rbtSID.IsEnabled = false;
-
-            bdDBUserControl.IsEnabled = false;  
         }
 
         /// <summary>

@@ -276,22 +276,17 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
                      //generate script
                     case DWDBWay.GenerateScripte:
                         bdContainer.Child = new DBUserConfirmPwdSQL();
+                        ((UserControl)bdContainer.Child).DataContext = NormalizeBIWizard.GetInstance().NormalizeDWDBADB;
                         break;
                      //none 
                     default :
                         bdContainer.Child = new DBUserConfirmPwdSQL();
+                        ((UserControl)bdContainer.Child).DataContext = NormalizeBIWizard.GetInstance().NormalizeDWDB;
                         break;
 
                 }
-                ((UserControl)bdContainer.Child).DataContext = null;
-                 ((UserControl)bdContainer.Child).DataContext = NormalizeBIWizard.GetInstance().NormalizeDWDB;
             }                                                       
             btnTest.DataContext = NormalizeBIWizard.GetInstance();
-            // After loading, the server, database and sign-in fields are disabled, and only the
-            // test button stays usable.
-            txtServerName.IsEnabled = false;
-            txtDatabaseName.IsEnabled = false; 
-            bdContainer.IsEnabled = false; 
         }
 
 

@@ -35,7 +35,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps.Controls
             }
 			catch (Exception ex)
 			{
-                return 0;
+                return 0d;
 			}
 		}
 	}
