@@ -217,7 +217,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
                         {
                             xms = xmx;
                         }
-                        else if (SearchMemorySize < SuggestMinValue)
+                        else if (SearchMemorySize < SuggestSearchMinValue)
                         {
                             xms = 1024;
                         }
@@ -523,7 +523,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
                             string cmd = MemoryUtil.GetCommandLineOfProcess(procName, ref procId);
                             if (cmd.StartsWith("\""))
                                 cmd = cmd.Substring(1);
-                            if (cmd.StartsWith(Environment.GetEnvironmentVariable("NORMALIZE_BI_HOME",EnvironmentVariableTarget.Machine)))
+                            string home = Environment.GetEnvironmentVariable("NORMALIZE_BI_HOME",EnvironmentVariableTarget.Machine);
+                            if (!string.IsNullOrEmpty(home) && cmd.StartsWith(home))
                             {
                                 this.AvailableSize += MemoryUtil.GetProcessMemory(procId);
                             }

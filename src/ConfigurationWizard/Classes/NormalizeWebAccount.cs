@@ -77,9 +77,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
            bool a =! string.IsNullOrWhiteSpace(this.UserName);
            bool b =! string.IsNullOrWhiteSpace(this.Password);
            bool c =! string.IsNullOrWhiteSpace(this.Host);
-           // Only checks the lower bound, but a port above 65535 still fails the per-field check,
-           // which keeps NextEnable false.
-           bool d =this.Port > 0;
+           bool d =this.Port > 0 && this.Port <= 65535;
            return a && b && c && d;
         }
         #endregion
@@ -161,11 +159,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
             {
                 return currentAccount4Security.Domain;
             }
-            // Changing Domain alters what UserName returns, but the notice is raised for Host.
+            // Changing Domain alters what UserName returns, so the notice is raised for UserName.
             set
             {
                 currentAccount4Security.Domain = value;
-                this.NotifyPropertyChanged(p => p.Host);
+                this.NotifyPropertyChanged(p => p.UserName);
             }
         }
         public int Port

@@ -145,10 +145,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module {
 
 
         /// <summary>
-        /// True only when all required fields hold non-whitespace text. GroupRolePrefix,
-        /// GroupUserName and GroupUserDN are validated by the indexer but are not part of this
-        /// check, so blanks there mark the field yet do not block Next once another field
-        /// validates.
+        /// True only when all required fields, every one the indexer validates, hold
+        /// non-whitespace text.
         /// </summary>
         private bool CheckAll(){
             return !string.IsNullOrWhiteSpace(URL) 
@@ -162,6 +160,9 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module {
                 && !string.IsNullOrWhiteSpace(GroupSearchFilter)
                 && !string.IsNullOrWhiteSpace(GroupSearchBase)
                 && !string.IsNullOrWhiteSpace(GroupRoleAtrribute)
+                && !string.IsNullOrWhiteSpace(GroupRolePrefix)
+                && !string.IsNullOrWhiteSpace(GroupUserName)
+                && !string.IsNullOrWhiteSpace(GroupUserDN)
                 && !string.IsNullOrWhiteSpace(AuthoritiesSearchBase);
             }
 

@@ -52,8 +52,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
 
 
         /// <summary>
-        /// The getter returns the item's Message, not its Name. Setting Name therefore doesn't
-        /// change the value read back.
+        /// The item's Name.
         /// </summary>
         public string Name
         {
@@ -63,7 +62,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
             }
             get
             {
-                return this.currentitem.Message;
+                return this.currentitem.Name;
             }
         }
         /// <summary>

@@ -386,17 +386,18 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                     {
                         CurrentNormalizeConfig.NBI.Publish_DBConnection = new DBConnectionSQLServer();
                         publishDB = new DBConnect(CurrentNormalizeConfig.NBI.Publish_DBConnection, "Publish");
-                        // Setting CompanyName here also derives the DW catalog and user names, so
-                        // it has to run after publishDB exists. Its setter reads publishDB
-                        // directly.
-                        CompanyName = "Analyze";
                         CurrentNormalizeConfig.NBI.NDWUser_DBConnection = new DBConnectionSQLServer();
                         if (string.IsNullOrWhiteSpace(((DBConnectionSQLServer)CurrentNormalizeConfig.NBI.NDWUser_DBConnection).Catalog))
                             DWDB = new DBConnect(CurrentNormalizeConfig.NBI.NDWUser_DBConnection, "NDW_User");
+                        // Setting CompanyName here also derives the DW catalog and user names, so
+                        // it has to run after publishDB and the new DW wrapper exist. Its setter
+                        // reads publishDB directly.
+                        CompanyName = "Analyze";
 
                         CurrentNormalizeConfig.NBI.NDWDBA_DBConnection = new DBConnectionSQLServer();
                         ((DBConnectionSQLServer)CurrentNormalizeConfig.NBI.NDWDBA_DBConnection).Catalog = "Master";
                         DWDBADB = new DBConnect(CurrentNormalizeConfig.NBI.NDWDBA_DBConnection, "NDW_DBA");
+                        DWDBADB.IsDBAUser = true;
                     }
                     else
                     {
@@ -1318,13 +1319,12 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                 {
                     // The company name is the part of the Publish catalog (SQL Server) or user
                     // (Oracle) before the first underscore, for example "acme_PUBLISH" gives
-                    // "ACME". With no underscore, Substring throws, the error is only logged, and
-                    // the rest of the method is skipped.
-                    CompanyName = PublishDB.Catalog.Substring(0, PublishDB.Catalog.IndexOf('_')).Trim().ToUpper();
+                    // "ACME". With no underscore it is blank, and "Analyze" is used below.
+                    CompanyName = PublishDB.Catalog.Substring(0, Math.Max(0, PublishDB.Catalog.IndexOf('_'))).Trim().ToUpper();
                 }
                 else
                 {
-                    CompanyName = PublishDB.User.Substring(0, PublishDB.User.IndexOf('_')).Trim().ToUpper();
+                    CompanyName = PublishDB.User.Substring(0, Math.Max(0, PublishDB.User.IndexOf('_'))).Trim().ToUpper();
                 }
                 if (string.IsNullOrWhiteSpace(CompanyName))
                 {
