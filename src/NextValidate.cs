@@ -15,7 +15,7 @@ namespace SOLDERA.NormalizeBI
         /// <summary>
         /// current page
         /// </summary>
-        private MyControls r;
+        private MyControls currentPage;
 
 
         /// <summary>
@@ -116,8 +116,8 @@ namespace SOLDERA.NormalizeBI
         /// </summary>
         public MyControls step
         {
-            get { return r; }
-            set { r = value; }
+            get { return currentPage; }
+            set { currentPage = value; }
         }
 
         /// <summary>
@@ -129,8 +129,7 @@ namespace SOLDERA.NormalizeBI
         {
             ValidationError validationError = null;
 
-            bool hasError = Validation.GetHasError(o);
-            if (hasError)
+            if (Validation.GetHasError(o))
             {
                 // Only the first error is returned, even when the element has several.
                 validationError = Validation.GetErrors(o)[0];

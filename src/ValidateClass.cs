@@ -389,17 +389,17 @@ namespace SOLDERA.NormalizeBI
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.LoadXml(returnStr);
-                string dicStr = doc.DocumentElement.InnerText;
-                SecuritySetting dict = SerializeHelper.DeSerilizeObjectByXMLString<SecuritySetting>(dicStr);
+                string settingXml = doc.DocumentElement.InnerText;
+                SecuritySetting securitySetting = SerializeHelper.DeSerilizeObjectByXMLString<SecuritySetting>(settingXml);
                 // Rejected when the directory authentication mode needs a URL and none is given,
                 // or when the publish database has no host. Local and windows authentication are
                 // exempt from the URL rule.
-                if ((dict.LDAP.UserAuthentication != ApplicationAuth.local && dict.LDAP.UserAuthentication != ApplicationAuth.windows && String.IsNullOrWhiteSpace(dict.LDAP.URL)) || String.IsNullOrWhiteSpace(dict.Publish_DBConnection.Host))
+                if ((securitySetting.LDAP.UserAuthentication != ApplicationAuth.local && securitySetting.LDAP.UserAuthentication != ApplicationAuth.windows && String.IsNullOrWhiteSpace(securitySetting.LDAP.URL)) || String.IsNullOrWhiteSpace(securitySetting.Publish_DBConnection.Host))
                 {
                     SOLDERALogger.SETUP.Error(Resource.ValidateClass_GetSecuritySetting_Get_incorrect_info_);
                     return Resource.ValidateClass_GetSecuritySetting_Get_incorrect_info_;
                 }
-                NormalizeBIWizard.GetInstance().SecuritySetting = dict;
+                NormalizeBIWizard.GetInstance().SecuritySetting = securitySetting;
                 return null;
             }
             catch (System.Exception ex)
@@ -425,42 +425,41 @@ namespace SOLDERA.NormalizeBI
         {
             MemoryModule.WarnMessage = "";
             int totalSize = NormalizeBIWizard.GetInstance().Memory_Module.PhysicalMemorySize;
-            int value1 = NormalizeBIWizard.GetInstance().Memory_Module.MemorySize;
-            int value2 = NormalizeBIWizard.GetInstance().Memory_Module.SearchMemorySize;
+            int memorySize = NormalizeBIWizard.GetInstance().Memory_Module.MemorySize;
+            int searchMemorySize = NormalizeBIWizard.GetInstance().Memory_Module.SearchMemorySize;
             // Example: with totalSize 16384, a memory size of 8192 and a search size of 8192
             // passes. A search size of 8193 fails.
-            if (value1 >= MemoryModule.MinValue && value2 >= MemoryModule.MinSearchValue && value1 + value2 <= totalSize)
+            if (memorySize >= MemoryModule.MinValue && searchMemorySize >= MemoryModule.MinSearchValue && memorySize + searchMemorySize <= totalSize)
             {
-                int value3 = NormalizeBIWizard.GetInstance().Memory_Module.AvailableSize;
+                int availableSize = NormalizeBIWizard.GetInstance().Memory_Module.AvailableSize;
                 string warnMessage = "";
-                int searchMemory = NormalizeBIWizard.GetInstance().Memory_Module.SearchMemorySize;
                 // Each warning overwrites the previous one, so only the last one that applies
                 // reaches WarnMessage. All of them are logged.
-                if (value1 < MemoryModule.SuggestMinValue)
+                if (memorySize < MemoryModule.SuggestMinValue)
                 {
                     warnMessage = String.Format(Resource.ValidateClass_ValidateMemory_Memory_size_can_not_less_than__0__, "Maximum RAM");
                     SOLDERALogger.SETUP.Warn(warnMessage);
                 }
-                if (value1 > value3)
+                if (memorySize > availableSize)
                 {
                     warnMessage = String.Format(Resource.ValidateClass_ValidateMemory_Memory_size_can_not_higer_than__0__, "Maximum RAM", "SOLDERA User Console");
                     SOLDERALogger.SETUP.Warn(warnMessage);
                 }
-                if (searchMemory< MemoryModule.SuggestSearchMinValue)
+                if (searchMemorySize< MemoryModule.SuggestSearchMinValue)
                 {
                     warnMessage = String.Format(Resource.ValidateClass_ValidateMemory_Memory_size_can_not_less_than__0__, "Maximum Search RAM");
                     SOLDERALogger.SETUP.Warn(warnMessage);
                 }
-                if (searchMemory > value3)
+                if (searchMemorySize > availableSize)
                 {
                     warnMessage = String.Format(Resource.ValidateClass_ValidateMemory_Memory_size_can_not_higer_than__0__, "Maximum Search RAM", "SOLDERA User Console");
                     SOLDERALogger.SETUP.Warn(warnMessage);
                 }
                 // Both values are checked against the currently available size, not the physical
                 // total.
-                if (searchMemory + value1 > value3)
+                if (searchMemorySize + memorySize > availableSize)
                 {
-                    warnMessage = String.Format(Resource.ValidateClass_ValidateMemory_The_total_allotted_memory_for_both_components_exceeds_the_total_available_memory_on_the_machine__This_may_result_in_unexplained_errors_and_performance_issues_when_using_the_SOLDERA_User_Console_);
+                    warnMessage = Resource.ValidateClass_ValidateMemory_The_total_allotted_memory_for_both_components_exceeds_the_total_available_memory_on_the_machine__This_may_result_in_unexplained_errors_and_performance_issues_when_using_the_SOLDERA_User_Console_;
                     SOLDERALogger.SETUP.Warn(warnMessage);
                 }
                 MemoryModule.WarnMessage = warnMessage;
@@ -472,16 +471,16 @@ namespace SOLDERA.NormalizeBI
                 // When several hard limits fail, the later check overwrites the message, so the
                 // sum error takes priority over the search error, which takes priority over the
                 // memory error.
-                if (value1 < MemoryModule.MinValue)
+                if (memorySize < MemoryModule.MinValue)
                 {
                     NormalizeBIWizard.GetInstance().ValidateMessage = String.Format(Resource.ValidateClass_ValidateMemory_The_assigned_memory_can_not_below_the_minimum_memory_, MemoryModule.MinValue);
                 }
-                if(value2 < MemoryModule.MinSearchValue)
+                if(searchMemorySize < MemoryModule.MinSearchValue)
                 {
                     NormalizeBIWizard.GetInstance().ValidateMessage = String.Format(Resource.ValidateClass_ValidateMemory_The_assigned_search_memory_must_be_equal_to_or_greater_than_the_minimum_memory_requirement___0__MB__, MemoryModule.MinSearchValue);
 
                 }
-                if (value1 + value2 > totalSize)
+                if (memorySize + searchMemorySize > totalSize)
                 {
                     NormalizeBIWizard.GetInstance().ValidateMessage = Resource.ValidateClass_ValidateMemory_The_assigned_memory_can_not_above_the_total_memory_;
                 }
@@ -949,7 +948,7 @@ namespace SOLDERA.NormalizeBI
             // changes.
             wizard.MyLDAP.currentLDAP.ChangedGroupRoleMap = null;
             wizard.CurrentNormalizeConfig.NBI.NBIApplication.GroupRoleMaps = new List<GroupRoleMap>();
-            bool hasContainAdim = false;
+            bool hasAdmin = false;
             SOLDERALogger.SETUP.DebugFormat("Group 1count:{0}", wizard.GroupRoleMaps.Count);
             foreach (GroupRoleMap g in wizard.GroupRoleMaps)
             {
@@ -957,12 +956,12 @@ namespace SOLDERA.NormalizeBI
                 // The "Admin" match is case-sensitive.
                 if (g.AuthName == "Admin")
                 {
-                    hasContainAdim = true;
+                    hasAdmin = true;
                 }
                 wizard.CurrentNormalizeConfig.NBI.NBIApplication.GroupRoleMaps.Add(g);
             }
             // On this failure the configuration already holds the new mappings.
-            if(!hasContainAdim)
+            if(!hasAdmin)
             {
                 NormalizeBIWizard.GetInstance().ValidateMessage = String.Format(ConfigurationWizard.Common.GetValueFromXAML("not_choose_at_least_one_Administrator_on_the_Technopedia_Analyze_Role_columns"), "SOLDERA User Console");
                 
@@ -1007,15 +1006,13 @@ namespace SOLDERA.NormalizeBI
             {
                 if (wizard.CurrentNormalizeConfig.NBI.NBIApplication.GroupRoleMaps != null)
                 {
-                    foreach (GroupRoleMap g in wizard.CurrentNormalizeConfig.NBI.NBIApplication.GroupRoleMaps)
+                    foreach (GroupRoleMap newGroupRoleMap in wizard.CurrentNormalizeConfig.NBI.NBIApplication.GroupRoleMaps)
                     {
-                        GroupRoleMap newGroupRoleMap = g;
                         bool isNew = true;
                         if (wizard.CurrentNormalizeConfig.NBI.NBIApplication.LastGroupRoleMapping != null)
                         {
-                            foreach (GroupRoleMap g2 in wizard.CurrentNormalizeConfig.NBI.NBIApplication.LastGroupRoleMapping)
+                            foreach (GroupRoleMap oldGroupRoleMap in wizard.CurrentNormalizeConfig.NBI.NBIApplication.LastGroupRoleMapping)
                             {
-                                GroupRoleMap oldGroupRoleMap = g2;
                                 if (String.Compare(newGroupRoleMap.GroupName, oldGroupRoleMap.GroupName, true) == 0)
                                 {
                                     isNew = false;
@@ -1034,15 +1031,13 @@ namespace SOLDERA.NormalizeBI
                         }
                     }
                 }
-                foreach (GroupRoleMap g2 in wizard.CurrentNormalizeConfig.NBI.NBIApplication.LastGroupRoleMapping)
+                foreach (GroupRoleMap oldGroupRoleMap in wizard.CurrentNormalizeConfig.NBI.NBIApplication.LastGroupRoleMapping)
                 {
-                    GroupRoleMap oldGroupRoleMap = g2;
                     bool isRemoved = true;
                     if (wizard.CurrentNormalizeConfig.NBI.NBIApplication.GroupRoleMaps != null)
                     {
-                        foreach (GroupRoleMap g in wizard.CurrentNormalizeConfig.NBI.NBIApplication.GroupRoleMaps)
+                        foreach (GroupRoleMap newGroupRoleMap in wizard.CurrentNormalizeConfig.NBI.NBIApplication.GroupRoleMaps)
                         {
-                            GroupRoleMap newGroupRoleMap = g;
 
 
                             if (String.Compare(newGroupRoleMap.GroupName, oldGroupRoleMap.GroupName, true) == 0)
@@ -1093,20 +1088,20 @@ namespace SOLDERA.NormalizeBI
         /// result is true for success, false for a failed import while SSL is on, and null for a
         /// failed import while SSL is off.
         /// </summary>
-        public static bool? RegisterCertificate(string cInfo, string Extension)
+        public static bool? RegisterCertificate(string certificateText, string extension)
         {
             SOLDERALogger.SETUP.InfoFormat("Import LDAP/AD root CA certificate");
             NormalizeBIWizard.GetInstance().MyLDAP.ImportingCertificate = true;
             try
             {
-                string saveCertificatepath = NormalizeBIBLL.GetTempPath() + "\\" + LangManager.Instance.GetMessage("CertificateFileName") + Extension;
+                string saveCertificatepath = NormalizeBIBLL.GetTempPath() + "\\" + LangManager.Instance.GetMessage("CertificateFileName") + extension;
                 if (!Directory.Exists(NormalizeBIBLL.GetTempPath()))
                 {
                     Directory.CreateDirectory(NormalizeBIBLL.GetTempPath());
                 }
                 // Encoding.Default uses the system ANSI code page, so the text must be
                 // representable in it.
-                File.WriteAllText(saveCertificatepath, cInfo, Encoding.Default);
+                File.WriteAllText(saveCertificatepath, certificateText, Encoding.Default);
 
                 SOLDERALogger.SETUP.DebugFormat("Root CA certificate is saved temporarily. [{0}]", saveCertificatepath);
                 if (!NormalizeBIBLL.ImportCertificate2Local(saveCertificatepath, NormalizeBIWizard.GetInstance().MyLDAP.currentLDAP))

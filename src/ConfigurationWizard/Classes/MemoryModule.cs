@@ -30,7 +30,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
         private int searchMemorySize;
         private int availableSize;
         private string availableStr;
-        private int minValueBinding;
+        private int requiredMemory;
         private int minSearchMemory;
         private int maxSearchMemory;
         private int maxTomcatMemory;
@@ -98,9 +98,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
                     {
                         if (command.Name.ToUpper().Trim() == "Start Tomcat Daemon".ToUpper())
                         {
-                            foreach (var param in command.Parameters)
+                            foreach (var item in command.Parameters)
                             {
-                                var item = param;
                                 // Accepts one digit or three to twelve digits, so a two-digit heap
                                 // never matches. A value longer than int range makes int.Parse
                                 // throw, and the catch below ends the whole read.
@@ -112,16 +111,16 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
                                     // replaces both sizes with the recommended ones.
                                     if (item.Key == "-Xmx0m")
                                         firstTimeRunning = true;
-                                    int CommandSize = int.Parse(m.Groups[1].ToString());
+                                    int heapSize = int.Parse(m.Groups[1].ToString());
                                     // The stored size is the heap plus headroom: 1024 when the
                                     // total would exceed EDGE, otherwise 512. SetMemoryModule
                                     // subtracts the same headroom, so -Xmx3072m with EDGE 4096
                                     // reads back as 4096 and writes back as 3072.
-                                    if (CommandSize + 1024 > EDGE)
-                                        this.MemorySize = CommandSize + 1024;
+                                    if (heapSize + 1024 > EDGE)
+                                        this.MemorySize = heapSize + 1024;
                                     else
                                     {
-                                        this.MemorySize = CommandSize + 512;
+                                        this.MemorySize = heapSize + 512;
                                     }
                                     break;
                                 }
@@ -129,21 +128,20 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
                         }
                         if (command.Name.ToUpper().Trim() == "Start SearchEngine Daemon".ToUpper())
                         {
-                            foreach (var param in command.Parameters)
+                            foreach (var item in command.Parameters)
                             {
-                                var item = param;
                                 var rgx = new Regex(@"\-Xmx(\d{3,12}|\d)m");
                                 var m = rgx.Match(item.Key);
                                 if (m.Success)
                                 {
                                     if (item.Key == "-Xmx0m")
                                         firstTimeRunning = true;
-                                    int CommandSize = int.Parse(m.Groups[1].ToString());
-                                    if (CommandSize + 1024 > EDGE)
-                                        this.SearchMemorySize = CommandSize + 1024;
+                                    int heapSize = int.Parse(m.Groups[1].ToString());
+                                    if (heapSize + 1024 > EDGE)
+                                        this.SearchMemorySize = heapSize + 1024;
                                     else
                                     {
-                                        this.SearchMemorySize = CommandSize + 512;
+                                        this.SearchMemorySize = heapSize + 512;
                                     }
                                     break;
                                 }
@@ -180,9 +178,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
                         // removing while enumerating the dictionary would throw.
                         var results = new List<string>();
 
-                        foreach (var param in nbiService.Commands[i].Parameters)
+                        foreach (var item in nbiService.Commands[i].Parameters)
                         {
-                            var item = param;
                             var rgx = new Regex(@"\-Xm[xs](\d{3,12}|\d)m");
                             var m = rgx.Match(item.Key);
                             if (m.Success)
@@ -193,8 +190,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
 
                         foreach (var result in results)
                         {
-                            var res = result;
-                            nbiService.Commands[i].Parameters.Remove(res);
+                            nbiService.Commands[i].Parameters.Remove(result);
                         }
 
                         // Undoes the headroom added when reading. For example, 5120 above an EDGE
@@ -240,9 +236,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
                         nbiService.Commands[i].Parameters["-XX:MaxPermSize"] = this.MemorySize > EDGE ? "1024m" : "512m";
                         var results = new List<string>();
 
-                        foreach (var param in nbiService.Commands[i].Parameters)
+                        foreach (var item in nbiService.Commands[i].Parameters)
                         {
-                            var item = param;
                             var rgx = new Regex(@"\-Xm[xs](\d{3,12}|\d)m");
                             var m = rgx.Match(item.Key);
                             if (m.Success)
@@ -253,8 +248,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
 
                         foreach (var result in results)
                         {
-                            var res = result;
-                            nbiService.Commands[i].Parameters.Remove(res);
+                            nbiService.Commands[i].Parameters.Remove(result);
                         }
 
                         int xms = 0;
@@ -354,10 +348,10 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
 
         public int RequiredMemory
         {
-            get { return minValueBinding; }
+            get { return requiredMemory; }
             set
             {
-                minValueBinding = value;
+                requiredMemory = value;
                 this.NotifyPropertyChanged(p => p.RequiredMemory);
             }
         }
@@ -510,8 +504,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
                 // sum would start from zero.
                 if (this.AvailableStr != "Unknown")
                 {
-                    string[] arrName = SOLDERA.NormalizeBI.ConfigurationWizard.I18N.Resource.Technopedia_Analyze_Service_Name.Trim().Split('|');
-                    foreach (string name in arrName)
+                    string[] serviceNames = SOLDERA.NormalizeBI.ConfigurationWizard.I18N.Resource.Technopedia_Analyze_Service_Name.Trim().Split('|');
+                    foreach (string name in serviceNames)
                     {
                         // A plain java process is counted only when its command line starts with
                         // the NORMALIZE_BI_HOME machine variable, so unrelated JVMs are left out.

@@ -19,14 +19,13 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
         {
             currentAccount4Security = account4Security;
         }
-        private String m;
+        private String error;
         public String Error
         {
-            get { return m; }
-            set { m = value; }
+            get { return error; }
+            set { error = value; }
         }        
         #region IDataErrorInfo 成员
-        private int port = 80;
         /// <summary>
         /// WPF validation calls this once per bound property. As a side effect it sets the wizard's
         /// NextEnable from all fields, so Next is enabled only when the checked field is valid and
@@ -74,11 +73,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
 
         private bool CheckAll()
         { 
-           bool a =! string.IsNullOrWhiteSpace(this.UserName);
-           bool b =! string.IsNullOrWhiteSpace(this.Password);
-           bool c =! string.IsNullOrWhiteSpace(this.Host);
-           bool d =this.Port > 0 && this.Port <= 65535;
-           return a && b && c && d;
+           bool hasUserName =! string.IsNullOrWhiteSpace(this.UserName);
+           bool hasPassword =! string.IsNullOrWhiteSpace(this.Password);
+           bool hasHost =! string.IsNullOrWhiteSpace(this.Host);
+           bool portInRange =this.Port > 0 && this.Port <= 65535;
+           return hasUserName && hasPassword && hasHost && portInRange;
         }
         #endregion
 
@@ -110,9 +109,9 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
             {
                 if (value.Contains("\\"))
                 {
-                    String[] info = value.Split('\\');
-                    currentAccount4Security.Domain = info[0];
-                    if (info[0] == "")
+                    String[] parts = value.Split('\\');
+                    currentAccount4Security.Domain = parts[0];
+                    if (parts[0] == "")
                         currentAccount4Security.UserName = value;
                     else
                     {

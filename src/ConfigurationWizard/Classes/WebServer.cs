@@ -14,34 +14,34 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
         /// </summary>
         public const int NormalizeServicePort = 8088;
         private bool _isIISEnabled;
-        private List<string> wList = new List<string>();
+        private List<string> webSiteList = new List<string>();
         private bool m_IISExists;
         private string iisWebSite;
         private string validateNativeIISstr;
 
-        private string t;
+        private string error;
         public string Error
         {
-            get { return t; }
-            set { t = value; }
+            get { return error; }
+            set { error = value; }
         }
        
         public string this[string property]
         {
             get
             {
-                string r = null;
+                string result = null;
 
                 switch (property)
                 {
                     case "WebSiteList":
                         // The list is reported as invalid when it is null or empty, with the
                         // message read from the XAML resources.
-                        if (WebSiteList == null || WebSiteList.Count < 1) r = Common.GetValueFromXAML("IISwebsitelistisnull");
+                        if (WebSiteList == null || WebSiteList.Count < 1) result = Common.GetValueFromXAML("IISwebsitelistisnull");
                         break;
                 }
 
-                return r;
+                return result;
             }
         }
        
@@ -92,11 +92,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
         {
             get
             {
-                return wList;
+                return webSiteList;
             }
             set
             {
-                wList = value;
+                webSiteList = value;
                 this.NotifyPropertyChanged(p => p.WebSiteList);
             }
         }
@@ -143,7 +143,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Classes
             }
 
         }
-        public void GetIIValueAdd()
+        public void SelectFirstWebSite()
         {
             if (WebSiteList != null && WebSiteList.Count > 0)
             {
