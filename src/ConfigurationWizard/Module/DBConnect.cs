@@ -16,9 +16,9 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
     public class DBConnect : PropertyChangedBase, IDataErrorInfo,ICloneable
     {
         public DBConnectionBase CurrentDB;
-        string dbpsc;
-        string dbpwc;
-        string dbpsco;
+        string dbPasswordSConfirm;
+        string dbPasswordWConfirm;
+        string dbPasswordConfirm;
         string userW;
         string passwordW;
         string userS;
@@ -51,8 +51,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                 Type bCloneType = fieldInfo.FieldType.GetInterface("ICloneable", true);
                 if (bCloneType != null)
                 {
-                    ICloneable manners = (ICloneable)fieldInfo.GetValue(this);
-                    cloneObjectFieldInfo[i].SetValue(CloneObject, manners.Clone());
+                    ICloneable cloneable = (ICloneable)fieldInfo.GetValue(this);
+                    cloneObjectFieldInfo[i].SetValue(CloneObject, cloneable.Clone());
                 }
                 else
                 {
@@ -80,8 +80,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                             bCloneType = item.GetType().GetInterface("ICloneable", true);
                             if (bCloneType != null)
                             {
-                                ICloneable manners = (ICloneable)item;
-                                cloneObjectList[j] = manners.Clone();
+                                ICloneable cloneable = (ICloneable)item;
+                                cloneObjectList[j] = cloneable.Clone();
                             }
                             j++;
                         }
@@ -97,8 +97,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                             bCloneType = item.Value.GetType().GetInterface("ICloneable", true);
                             if (bCloneType != null)
                             {
-                                ICloneable manners = (ICloneable)item.Value;
-                                cloneObjectDic[item.Key] = manners.Clone();
+                                ICloneable cloneable = (ICloneable)item.Value;
+                                cloneObjectDic[item.Key] = cloneable.Clone();
                             }
                             j++;
                         }
@@ -662,11 +662,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         {
             get
             {
-                return dbpsc;
+                return dbPasswordSConfirm;
             }
             set
             {
-                dbpsc = value;
+                dbPasswordSConfirm = value;
                 this.NotifyPropertyChanged(p => p.DBPasswordSConfirm);
             }
         }
@@ -675,11 +675,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         {
             get
             {
-                return dbpwc;
+                return dbPasswordWConfirm;
             }
             set
             {
-                dbpwc = value;
+                dbPasswordWConfirm = value;
                 this.NotifyPropertyChanged(p => p.DBPasswordWConfirm);
             }
         }
@@ -762,11 +762,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         {
             get
             {
-                return dbpsco;
+                return dbPasswordConfirm;
             }
             set
             {
-                dbpsco = value;
+                dbPasswordConfirm = value;
                 this.NotifyPropertyChanged(p => p.DBPasswordConfirm);
             }
         }

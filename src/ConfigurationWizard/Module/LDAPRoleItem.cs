@@ -14,8 +14,8 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
     public class LDAPRoleItem : PropertyChangedBase
     {
         public GroupRoleMap currentMap;
-        private string name;
-        private IList<string> groups;
+        private string authName;
+        private IList<string> roles;
         private int index;
         private int authindex;
         private string groupName;
@@ -31,14 +31,14 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         {
             get
             {
-                return name;
+                return authName;
             }
 
             // Sets the local field and the map together, so reading AuthName gives the value last
             // written here, not whatever the map held at construction.
             set
             {
-                name = value;
+                authName = value;
                 currentMap.AuthName = value;
                 this.NotifyPropertyChanged(p => p.AuthName);
             }
@@ -47,12 +47,12 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         {
             get
             {
-                return groups;
+                return roles;
             }
 
             set
             {
-                groups = value;
+                roles = value;
                 this.NotifyPropertyChanged(p => p.Roles);
             }
         }

@@ -24,10 +24,10 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         /// The parameterless constructor leaves currentitem null, so Index and the message
         /// properties would throw until it is set.
         /// </summary>
-        public ExcuteStep(WorkItemBase InstallItems)
+        public ExcuteStep(WorkItemBase workItem)
             
         {
-            this.currentitem =InstallItems;
+            this.currentitem =workItem;
 
         }
 

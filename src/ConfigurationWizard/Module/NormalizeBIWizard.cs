@@ -47,11 +47,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
 
 
         public NBIConfig CurrentNormalizeConfig;
-        private string Original;
+        private string originalConfigXml;
 
         public NBIConfig LastNormalizeConfig = null;
 
-        private List<string> wList = new List<string>();
+        private List<string> webSiteList = new List<string>();
         bool m_IISExists = false;
         bool _isIISEnabled = false;
         private string validateNativeIISstr = null;
@@ -299,12 +299,12 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         {
             get
             {
-                return this.wList;
+                return this.webSiteList;
             }
 
             set
             {
-                this.wList = value;
+                this.webSiteList = value;
                 this.NotifyPropertyChanged(p => p.WebSiteList);
             }
         }
@@ -409,7 +409,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                         NormalizeDWDBADB.Port = ((DBConnectionOracle)NormalizeDWDBADB.CurrentDB).Port;
 
                         CurrentNormalizeConfig.NBI.Publish_DBConnection = new DBConnectionOracle();
-                        PublishDB.CurrentDB = (DBConnectionOracle)CurrentNormalizeConfig.NBI.Publish_DBConnection;
+                        PublishDB.CurrentDB = CurrentNormalizeConfig.NBI.Publish_DBConnection;
                         PublishDB.IsDBAUser = false;
                         // The wrapper is built again here, so the values set on the old instance a
                         // few lines above do not carry over.
@@ -417,7 +417,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
 
 
                         CurrentNormalizeConfig.NBI.NDWUser_DBConnection = new DBConnectionOracle();
-                        NormalizeDWDB.CurrentDB = (DBConnectionOracle)CurrentNormalizeConfig.NBI.NDWUser_DBConnection;
+                        NormalizeDWDB.CurrentDB = CurrentNormalizeConfig.NBI.NDWUser_DBConnection;
                         NormalizeDWDB.IsDBAUser = false;
                         DWDB = new DBConnect(CurrentNormalizeConfig.NBI.NDWUser_DBConnection, "NDW_User");
                     }
@@ -499,16 +499,16 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
             }
         }
 
-        private DWDBWay DWDBway = DWDBWay.New;
+        private DWDBWay dwDatabaseWay = DWDBWay.New;
         public DWDBWay DWDatabaseWay
         {
             get
             {
-                return this.DWDBway;
+                return this.dwDatabaseWay;
             }
             set
             {
-                this.DWDBway = value;
+                this.dwDatabaseWay = value;
                 // The stored NormalizeDW text is not the same as the enum name: New is stored as
                 // "Create", Existing as "Exists" and GenerateScripte as "Generate". The
                 // constructor reads it back, so change both places together.
@@ -1031,7 +1031,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                 if (value.Contains(@"\"))
                 {
                                        
-                    string[] strs = value.Split(Convert.ToChar(@"\"));
+                    string[] strs = value.Split('\\');
                     CurrentNormalizeConfig.NBI.NBIApplication.ServiceUserDomain = strs[0];
                     if (strs[0] == "")
                     {
@@ -1166,21 +1166,21 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
 
 
 
-        private ListLDAPRoleItems LDAPRoleitems;
+        private ListLDAPRoleItems ldapRoleItems;
         public ListLDAPRoleItems LDAPRoleItems
         {
             get
             {
                 // Each read creates a new empty list, so nothing assigned through the setter is
                 // ever returned.
-                LDAPRoleitems = new ListLDAPRoleItems();
+                ldapRoleItems = new ListLDAPRoleItems();
 
-                return LDAPRoleitems;
+                return ldapRoleItems;
             }
 
             set
             {
-                LDAPRoleitems = value;
+                ldapRoleItems = value;
             }
         }
 
@@ -1388,20 +1388,20 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
         {
             if (CurrentNormalizeConfig.NBI.Publish_DBConnection.ConnectionType == ConnectionType.SQLServer)
             {
-                CurrentNormalizeConfig.NBI.NDWUser_DBConnection = (DBConnectionBase)SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionSQLServer>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.Publish_DBConnection));
-                CurrentNormalizeConfig.NBI.DBConnections["NDW_User"] = (DBConnectionBase)SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionSQLServer>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.DBConnections["Publish"]));
+                CurrentNormalizeConfig.NBI.NDWUser_DBConnection = SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionSQLServer>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.Publish_DBConnection));
+                CurrentNormalizeConfig.NBI.DBConnections["NDW_User"] = SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionSQLServer>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.DBConnections["Publish"]));
 
-                CurrentNormalizeConfig.NBI.NDWDBA_DBConnection = (DBConnectionBase)SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionSQLServer>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.Publish_DBConnection));
-                CurrentNormalizeConfig.NBI.DBConnections["NDW_DBA"] = (DBConnectionBase)SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionSQLServer>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.DBConnections["Publish"]));
+                CurrentNormalizeConfig.NBI.NDWDBA_DBConnection = SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionSQLServer>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.Publish_DBConnection));
+                CurrentNormalizeConfig.NBI.DBConnections["NDW_DBA"] = SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionSQLServer>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.DBConnections["Publish"]));
 
             }
             else
             {
-                CurrentNormalizeConfig.NBI.NDWUser_DBConnection = (DBConnectionBase)SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionOracle>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.Publish_DBConnection));
-                CurrentNormalizeConfig.NBI.DBConnections["NDW_User"] = (DBConnectionBase)SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionOracle>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.DBConnections["Publish"]));
+                CurrentNormalizeConfig.NBI.NDWUser_DBConnection = SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionOracle>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.Publish_DBConnection));
+                CurrentNormalizeConfig.NBI.DBConnections["NDW_User"] = SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionOracle>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.DBConnections["Publish"]));
 
-                CurrentNormalizeConfig.NBI.NDWDBA_DBConnection = (DBConnectionBase)SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionOracle>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.Publish_DBConnection));
-                CurrentNormalizeConfig.NBI.DBConnections["NDW_DBA"] = (DBConnectionBase)SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionOracle>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.DBConnections["Publish"]));
+                CurrentNormalizeConfig.NBI.NDWDBA_DBConnection = SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionOracle>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.Publish_DBConnection));
+                CurrentNormalizeConfig.NBI.DBConnections["NDW_DBA"] = SerializeHelper.DeSerilizeObjectByXMLString<DBConnectionOracle>(SerializeHelper.SerilizeObject(CurrentNormalizeConfig.NBI.DBConnections["Publish"]));
             }
 
             CurrentNormalizeConfig.NBI.NDWUser_DBConnection.Name = "NDW_User";
@@ -1419,7 +1419,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                 // Set while the constructor runs, so that a GetInstance() call made during
                 // construction (for example from the DWSchemaPath setter) returns null and does
                 // not start a second construction.
-                HasRunning.HasInitialized = true;
+                HasRunning.IsInitializing = true;
                 SOLDERALog.SOLDERALogger.SETUP.Info(Resource.NormalizeBIWizard_NormalizeBIWizard_start_to_load_config_);
 
                 if (string.IsNullOrWhiteSpace(ConfigFile))
@@ -1476,7 +1476,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
 
                 // Snapshot of the loaded config. CompareXMl compares against it to see whether
                 // anything changed.
-                Original = NBIConfigXML.ToXML(CurrentNormalizeConfig);
+                originalConfigXml = NBIConfigXML.ToXML(CurrentNormalizeConfig);
 
                 if (!string.IsNullOrWhiteSpace(CurrentNormalizeConfig.NBI.NBIApplication.ServicePassword))
                 {
@@ -1485,8 +1485,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
 
                 // Reads "generate" as GenerateScripte and "exists" as Existing, as the
                 // DWDatabaseWay setter writes them.
-                string s = CurrentNormalizeConfig.NBI.NormalizeDW.Trim().ToLower();
-                switch (s)
+                switch (CurrentNormalizeConfig.NBI.NormalizeDW.Trim().ToLower())
                 {
                     case "create":
                         DWDatabaseWay = DWDBWay.New;
@@ -1586,7 +1585,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
             }
             finally
             {
-                HasRunning.HasInitialized = false;
+                HasRunning.IsInitializing = false;
             }
         }
 
@@ -1595,7 +1594,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
             // Memory settings are written back into the config first, so the comparison includes
             // them.
             Memory_Module.SetMemoryModule(GetInstance().CurrentNormalizeConfig.NBI.Service);
-            if (Original == NBIConfigXML.ToXML(CurrentNormalizeConfig))
+            if (originalConfigXml == NBIConfigXML.ToXML(CurrentNormalizeConfig))
                 return false;
             else
             {
@@ -1617,7 +1616,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
             // instance.
             if (_instance == null)
             {
-                if (HasRunning.HasInitialized)
+                if (HasRunning.IsInitializing)
                 {
                     SOLDERALog.SOLDERALogger.SETUP.Info (SOLDERA.NormalizeBI.ConfigurationWizard.I18N.Resource.NormalizeBIWizard_GetInstance_UI__has_running_);
                 }
@@ -1689,7 +1688,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
 
         public void SetAccountDN() 
         {
-            NBIApplication NBI = CurrentNormalizeConfig.NBI.NBIApplication;
+            NBIApplication nbiApplication = CurrentNormalizeConfig.NBI.NBIApplication;
             if (MyLDAP.currentLDAP.UserAuthentication != bms.Common.Model.ApplicationAuth.LdapWindows)
             {
                 
@@ -1699,44 +1698,44 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
                 // and its role DN is found from the groups the user belongs to.
                 if (CurrentNormalizeConfig.NBI.ContainAnalyzeLicense)
                 {
-                    serviceUserRoleDN = NormalizeBIBLL.GetGroupDn(NBI.LDAP, NBI.ServiceUserRole);
-                    serviceUserNameDN = NormalizeBIBLL.GetUserDn(NBI.LDAP, NBI.ServiceUserName);
+                    serviceUserRoleDN = NormalizeBIBLL.GetGroupDn(nbiApplication.LDAP, nbiApplication.ServiceUserRole);
+                    serviceUserNameDN = NormalizeBIBLL.GetUserDn(nbiApplication.LDAP, nbiApplication.ServiceUserName);
                 }
                 else
                 {
-                    NBI.ServiceUserName = CurrentNormalizeConfig.NBI.Account4Security.UserName;
-                    NBI.ServicePassword = CurrentNormalizeConfig.NBI.Account4Security.Password;
-                    NBI.ServiceUserDomain = CurrentNormalizeConfig.NBI.Account4Security.Domain;
-                    serviceUserNameDN = NormalizeBIBLL.GetUserDn(NBI.LDAP, NBI.ServiceUserName);
+                    nbiApplication.ServiceUserName = CurrentNormalizeConfig.NBI.Account4Security.UserName;
+                    nbiApplication.ServicePassword = CurrentNormalizeConfig.NBI.Account4Security.Password;
+                    nbiApplication.ServiceUserDomain = CurrentNormalizeConfig.NBI.Account4Security.Domain;
+                    serviceUserNameDN = NormalizeBIBLL.GetUserDn(nbiApplication.LDAP, nbiApplication.ServiceUserName);
                     string groupName = "";
-                    serviceUserRoleDN = LDAPADUtil.GetLDAPGroupDNByUserDN(NBI.LDAP, "", serviceUserNameDN,ref groupName);
+                    serviceUserRoleDN = LDAPADUtil.GetLDAPGroupDNByUserDN(nbiApplication.LDAP, "", serviceUserNameDN,ref groupName);
                 }
                 // ValueDict is updated in place when the key is present and added otherwise.
-                if (NBI.ValueDict.Contain("ServiceUserRoleDN"))
+                if (nbiApplication.ValueDict.Contain("ServiceUserRoleDN"))
                 {
-                     NBI.ValueDict.SetDictVal("ServiceUserRoleDN", serviceUserRoleDN);
+                     nbiApplication.ValueDict.SetDictVal("ServiceUserRoleDN", serviceUserRoleDN);
                 }
                 else
                 {
-                    NBI.ValueDict.Add("ServiceUserRoleDN", serviceUserRoleDN);
+                    nbiApplication.ValueDict.Add("ServiceUserRoleDN", serviceUserRoleDN);
                 }
                 
-                  if (NBI.ValueDict.Contain("ServiceUserNameDN"))
+                  if (nbiApplication.ValueDict.Contain("ServiceUserNameDN"))
                   {
-                      NBI.ValueDict.SetDictVal("ServiceUserNameDN", serviceUserNameDN);
+                      nbiApplication.ValueDict.SetDictVal("ServiceUserNameDN", serviceUserNameDN);
                   }
                   else
                   {
-                      NBI.ValueDict.Add("ServiceUserNameDN", serviceUserNameDN);
+                      nbiApplication.ValueDict.Add("ServiceUserNameDN", serviceUserNameDN);
                   }
             }
             else
             {
                 if (!GetInstance().CurrentNormalizeConfig.NBI.ContainAnalyzeLicense)
                 { 
-                    NBI.ServiceUserName = CurrentNormalizeConfig.NBI.Account4Security.UserName;
-                    NBI.ServicePassword = CurrentNormalizeConfig.NBI.Account4Security.Password;
-                    NBI.ServiceUserDomain = CurrentNormalizeConfig.NBI.Account4Security.Domain;
+                    nbiApplication.ServiceUserName = CurrentNormalizeConfig.NBI.Account4Security.UserName;
+                    nbiApplication.ServicePassword = CurrentNormalizeConfig.NBI.Account4Security.Password;
+                    nbiApplication.ServiceUserDomain = CurrentNormalizeConfig.NBI.Account4Security.Domain;
                 }
             }
 

@@ -29,7 +29,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Module
     /// </summary>
     public struct HasRunning
     {
-        public static bool HasInitialized;
+        public static bool IsInitializing;
     }
     #endregion
 }
