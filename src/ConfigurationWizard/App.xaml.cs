@@ -54,12 +54,6 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
         {
 
             base.OnStartup(e);
-            LoadLanguage();
-        }
-
-        private void LoadLanguage()
-        {
-            ResourceDictionary resDict = null;
         }
     }
 }

@@ -112,7 +112,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
 
         public static void SetBoundPassword(DependencyObject dp, string value)
         {
-            dp.SetValue(BoundPassword, (string)(value));
+            dp.SetValue(BoundPassword, value);
         }
 
         private static bool GetUpdatingPassword(DependencyObject dp)

@@ -64,7 +64,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
             }
         }
 
-        #region UI mdofiy
+        #region UI modify
   
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
             }
 
         }
-        #region ui evnet
+        #region UI events
         private void btnNext_Click(object sender, RoutedEventArgs e)
         {
             NextClick();
@@ -267,10 +267,6 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
                         SOLDERALogger.SETUP.Debug(string.Format(I18N.Resource.MainWindow_ValidateFinished__0__does_not_have_next_step_, currentstep.GetType()));
                     }
                     NormalizeBIWizard.GetInstance().ShowBusy = false;
-                }
-                else
-                {
-
                 }
             }
             catch (Exception ep)

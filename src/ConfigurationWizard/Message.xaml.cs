@@ -38,7 +38,7 @@ public partial class Message : Window
 
         this.type = type;
         // Centering on the owner needs Owner set first; the main window must already exist.
-        this.Owner = (Window)Application.Current.MainWindow;
+        this.Owner = Application.Current.MainWindow;
         this.WindowStartupLocation = WindowStartupLocation.CenterOwner;
        
         // Copy and Retry reuse the Yes/No buttons with different captions; all other types show
@@ -85,7 +85,7 @@ public partial class Message : Window
     /// </summary>
     public Message(string title, string message)
     {
-        Owner = (Window)Application.Current.MainWindow;
+        Owner = Application.Current.MainWindow;
         InitializeComponent();
         Title.Text = title;
         NormalizeBIWizard.GetInstance().HelpContent = message;
@@ -103,7 +103,7 @@ public partial class Message : Window
     private void SetRTText(string message)
     {
         // The marker is the four literal characters backslash, r, backslash, n, not a CR/LF pair;
-        // the "+ 4" below skips exactly that length.
+        // the split skips exactly that length.
         string specStr = "\\r\\n";
         if (message.Contains(specStr))
         {
@@ -117,7 +117,7 @@ public partial class Message : Window
                 if (!string.IsNullOrWhiteSpace(beforestr))
                     splitStr.Add(beforestr.Trim());
 
-                toSplitMessage = toSplitMessage.Substring(toSplitMessage.IndexOf(specStr) + 4);
+                toSplitMessage = toSplitMessage.Substring(toSplitMessage.IndexOf(specStr) + specStr.Length);
             }
 
             if (!string.IsNullOrWhiteSpace(toSplitMessage))

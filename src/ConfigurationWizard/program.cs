@@ -15,7 +15,7 @@ class program
     [System.STAThreadAttribute()]
     private static void Main(string[] args)
     {
-        AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(UnhandledExceptionEventHandler);
+        AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
 
         // Runs before the App is created, so a second copy exits before any window opens.
         GlobalMutex();
@@ -86,7 +86,7 @@ class program
     /// Logs and shows the exception; the catch keeps a failing logger or dialog from raising again
     /// inside the handler.
     /// </summary>
-    private static void UnhandledExceptionEventHandler(object sender, UnhandledExceptionEventArgs e)
+    private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
     {
         try
         {

@@ -266,7 +266,6 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
             // path.
             if (sfd.ShowDialog().GetValueOrDefault())
             {
-                FileInfo fi = new FileInfo(sfd.FileName);
                 NormalizeBIWizard.GetInstance().DWSchemaPath = sfd.FileName;
             }
         }

@@ -172,7 +172,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
 
 
         /// <summary>
-        /// Handles the 2-Click event of the Excute control.
+        /// Handles the Click event of the Excute control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>

@@ -279,8 +279,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
             }
         }
 
-        public FileInfo fi;
-        public delegate void CerDelegate(FileInfo fi);
+        public FileInfo certificateFile;
         public delegate void WorkFinishDelegate(bool isSuccess);
         private void btnBrowser_Click(object sender, RoutedEventArgs e)
         {
@@ -296,7 +295,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
             // A cancelled dialog leaves FileName empty, and nothing is imported.
             if (!string.IsNullOrWhiteSpace(fileDialog.FileName))
             {
-                fi = new FileInfo(fileDialog.FileName);
+                certificateFile = new FileInfo(fileDialog.FileName);
                 // A still-running import is cancelled before a new worker replaces it in the
                 // shared field.
                 if (asyncWorker != null && asyncWorker.IsAlive)
@@ -314,13 +313,9 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
         }
         private void WorkerThreadStart(object argument)
         {
-            // Reads the shared fi field instead of the thread argument, so it uses the file chosen
-            // most recently.
-            CerDelegate cd = new CerDelegate(RegisterCertificate);
-            if (cd != null)
-            {
-                cd(fi);
-            }
+            // Reads the shared certificateFile field instead of the thread argument, so it uses the
+            // file chosen most recently.
+            RegisterCertificate(certificateFile);
         }
 
         private void asyncWorker_WorkFinished(object sender, AsyncWorkerEventArgs e)
@@ -360,21 +355,21 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
         }
 
 
-        public void RegisterCertificate(FileInfo cInfo)
+        public void RegisterCertificate(FileInfo certificate)
         {
             try
             {
                 // The certificate is copied to a fixed temp name plus the original extension, so
                 // each import overwrites the previous copy.
-                string tmpFile = NormalizeBIBLL.GetTempPath() + "\\" + LangManager.Instance.GetMessage("CertificateFileName") + cInfo.Extension;
+                string tmpFile = NormalizeBIBLL.GetTempPath() + "\\" + LangManager.Instance.GetMessage("CertificateFileName") + certificate.Extension;
                 if (!Directory.Exists(NormalizeBIBLL.GetTempPath()))
                 {
                     Directory.CreateDirectory(NormalizeBIBLL.GetTempPath());
                 }
                 // The extension is stored only after the copy succeeds. ReadProperty later uses it
                 // to re-register the stored content.
-                File.Copy(cInfo.FullName, tmpFile, true);
-                NormalizeBIWizard.GetInstance().MyLDAP.currentLDAP.CertificateExtension = cInfo.Extension;
+                File.Copy(certificate.FullName, tmpFile, true);
+                NormalizeBIWizard.GetInstance().MyLDAP.currentLDAP.CertificateExtension = certificate.Extension;
                 // IsCertificateSucceed is changed here only on failure. A successful import leaves
                 // it null, as reset by btnBrowser_Click.
                 if (!NormalizeBIBLL.ImportCertificate2Local(tmpFile, NormalizeBIWizard.GetInstance().MyLDAP.currentLDAP))

@@ -18,12 +18,12 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
     {
 
         #region global variable
-        private MyControls Parent;
+        private MyControls parent;
         private BackgroundWorker _backworker = null;
         #endregion
         public OracleHead(MyControls parent)
         {
-            Parent = parent;
+            this.parent = parent;
             InitializeComponent();
             _backworker = new BackgroundWorker();
             _backworker.WorkerReportsProgress = true;
@@ -36,8 +36,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
             // sends it down the data-warehouse branch.
             if (parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
             {
-                DBUser duser = new DBUser();
-                bdDBUserControl.Child = duser;
+                bdDBUserControl.Child = new DBUser();
             }
             else
             {
@@ -51,8 +50,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
                         btnTest.TabIndex = 99;
                         break;
                     case DWDBWay.Existing:
-                        DBUser duser1 = new DBUser();
-                        bdDBUserControl.Child = duser1;
+                        bdDBUserControl.Child = new DBUser();
                         (bdDBUserControl.Child as DBUser).DataContext = NormalizeBIWizard.GetInstance().NormalizeDWDB;
                         btnTest.TabIndex = 299;
                         break;
@@ -143,7 +141,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
         {
             try
             {
-                if (Parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
+                if (parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
                 {
                     ValidateClass.ValidatePublishDB();
                 }
@@ -172,7 +170,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
         /// </summary>
         private void rbtSID_Checked(object sender, RoutedEventArgs e)
         {
-            if (Parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
+            if (parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
             {
                 NormalizeBIWizard.GetInstance().PublishDB.IsSID = true;
             }
@@ -188,7 +186,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
 
         private void rbtServiceName_Checked(object sender, RoutedEventArgs e)
         {
-            if (Parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
+            if (parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
             {
                 NormalizeBIWizard.GetInstance().PublishDB.IsSID = false;
             }
@@ -218,12 +216,12 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            object dataContext = (Parent as UserControl).DataContext;
+            object dataContext = (parent as UserControl).DataContext;
 
             this.DataContext = null;
             this.DataContext = dataContext;
           
-            if (Parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
+            if (parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")
             {
                 // Checking the radio button here fires its Checked handler, which writes IsSID
                 // back and calls SetNextEnable.

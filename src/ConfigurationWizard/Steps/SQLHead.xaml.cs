@@ -106,18 +106,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
         void _backworker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
 
-            if (e.Cancelled)
-            {
-            }
             EnableUI();
 
             if (string.IsNullOrWhiteSpace(NormalizeBIWizard.GetInstance().ValidateMessage))
             {
                 NormalizeBIWizard.GetInstance().ValidateMessage = Common.GetValueFromXAML("testsuccessful");
-            }
-            else
-            {
-              
             }
              
         }
@@ -223,11 +216,11 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            object temp = ((UserControl)parent).DataContext;
+            object parentDataContext = ((UserControl)parent).DataContext;
             // Setting null first makes bindings refresh even when the parent's DataContext is the
             // same object as before.
             this.DataContext =null;
-            this.DataContext = temp;
+            this.DataContext = parentDataContext;
 
 
             if (parent.GetType().ToString() == "SOLDERA.NormalizeBI.ConfigurationWizard.Steps.PublishDB")

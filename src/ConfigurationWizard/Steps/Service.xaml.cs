@@ -79,8 +79,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
         /// </summary>
         public void SetValidateApi()
         {
-            bool isEmpty = IsUserGroupsEmpty();
-            if (!isEmpty)
+            if (!IsUserGroupsEmpty())
             {
                 ValidateClass.vd = ValidateClass.ValidateServiceIIS;
             }
@@ -245,8 +244,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps
 			{
                 // IsUserGroupsEmpty writes the error message itself, so an empty group list fails
                 // without calling the service check.
-                bool isEmpty = IsUserGroupsEmpty();
-                if (!isEmpty)
+                if (!IsUserGroupsEmpty())
                 {
                     ValidateClass.ValidateService();
                 }

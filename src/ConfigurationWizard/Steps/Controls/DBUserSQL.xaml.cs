@@ -15,14 +15,12 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps.Controls {
 		/// DataContext must be a Module.DBConnect or the cast throws.
 		/// </summary>
 		private void rbtSA_Checked(object sender, RoutedEventArgs e) {
-			SQLAuth bdChild = new SQLAuth();
-			this.bdControl.Child = bdChild;
+			this.bdControl.Child = new SQLAuth();
 			((Module.DBConnect)this.DataContext).IsWin = false;
 		}
 
 		private void rbtWA_Checked(object sender, RoutedEventArgs e) {
-			WinAuth bdChild = new WinAuth();
-			this.bdControl.Child = bdChild;
+			this.bdControl.Child = new WinAuth();
 			((Module.DBConnect)this.DataContext).IsWin = true;
 		}
 

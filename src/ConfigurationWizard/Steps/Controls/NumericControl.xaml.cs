@@ -132,7 +132,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps.Controls
 				do
 				{
 					propertyChangedEventHandler2 = propertyChangedEventHandler1;
-					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine((Delegate)propertyChangedEventHandler2, (Delegate)value);
+					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(propertyChangedEventHandler2, value);
 					propertyChangedEventHandler1 = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._PropertyChanged_backing, value2, propertyChangedEventHandler2);
 				}
 				while (propertyChangedEventHandler1 != propertyChangedEventHandler2);
@@ -144,7 +144,7 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard.Steps.Controls
 				do
 				{
 					propertyChangedEventHandler2 = propertyChangedEventHandler1;
-					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove((Delegate)propertyChangedEventHandler2, (Delegate)value);
+					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(propertyChangedEventHandler2, value);
 					propertyChangedEventHandler1 = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._PropertyChanged_backing, value2, propertyChangedEventHandler2);
 				}
 				while (propertyChangedEventHandler1 != propertyChangedEventHandler2);
