@@ -31,8 +31,8 @@ namespace SOLDERA.NormalizeBI.Setup.BLL
         {
             return Check(db, connection =>
             {
-                string p = connection is OracleConnection ? ":" : "@";
-                string sql = string.Format("SELECT FILE_CONTENT FROM {0} WHERE FILE_NAME = {1}name AND IS_FOLDER = {1}folder", UpgradeFilesTable, p);
+                string parameterPrefix = connection is OracleConnection ? ":" : "@";
+                string sql = string.Format("SELECT FILE_CONTENT FROM {0} WHERE FILE_NAME = {1}name AND IS_FOLDER = {1}folder", UpgradeFilesTable, parameterPrefix);
                 using (DbCommand command = Command(connection, sql, "name", fileName, "folder", isFolder ? 1 : 0))
                 {
                     byte[] bytes = command.ExecuteScalar() as byte[];
