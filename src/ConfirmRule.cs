@@ -30,14 +30,7 @@ namespace SOLDERA.NormalizeBI
         /// <returns></returns>
         public override ValidationResult Validate(object value, System.Globalization.CultureInfo cultureInfo)
         {
-            // A null value makes confirmation.Length throw, and so does a null SourceString.
             string confirmation = (string)value;
-            // A confirmation longer than SourceString cannot match it.
-            if (confirmation.Length > sourceString.Length)
-            {
-                SOLDERALogger.SETUP.Error("UI: " + Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_"));
-                return new ValidationResult(false, Common.GetValueFromXAML("uimsg_LCreateDBSettingSA_textBoxConfirmPwd_Validating_Please_confire_your_password_"));
-            }
             // validate if the passwords is the same
             if (confirmation == sourceString)
                 return ValidationResult.ValidResult;

@@ -111,10 +111,8 @@ namespace SOLDERA.NormalizeBI
 
                 }
                 // A failure here shows the message that ValidateNativeIIS returns.
-                String validResultOfNativeIIS = ValidateNativeIIS();
-                if (!String.IsNullOrWhiteSpace(validResultOfNativeIIS))
+                if (!ValidateNativeIISAvalid())
                 {
-                    NormalizeBIWizard.GetInstance().ValidateMessage = validResultOfNativeIIS;
                     return false;
                 }
                 if (!NormalizeBIBLL.IISExists())

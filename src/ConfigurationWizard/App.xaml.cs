@@ -50,10 +50,5 @@ namespace SOLDERA.NormalizeBI.ConfigurationWizard
                 Environment.Exit(1);
             }
         }
-        protected override void OnStartup(StartupEventArgs e)
-        {
-
-            base.OnStartup(e);
-        }
     }
 }

@@ -24,8 +24,8 @@ namespace GifImageLib
 
         public GifImage()
         {
-            timer = new DispatcherTimer(TimeSpan.FromMilliseconds(100), DispatcherPriority.Render, NextFrame, Dispatcher);
-            timer.Stop();
+            timer = new DispatcherTimer(DispatcherPriority.Render, Dispatcher) { Interval = TimeSpan.FromMilliseconds(100) };
+            timer.Tick += NextFrame;
             Unloaded += delegate { timer.Stop(); };
             Loaded += delegate { StartAnimation(); };
         }

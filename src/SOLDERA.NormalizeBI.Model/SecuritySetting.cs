@@ -24,8 +24,7 @@ namespace SOLDERA.NormalizeBI.Model
     public enum NDBDatabasetype
     {
         MSSQLServer,
-        MSSQLExpress,
-        Oracle
+        MSSQLExpress
     }
 
     /// <summary>

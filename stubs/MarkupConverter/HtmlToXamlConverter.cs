@@ -1,5 +1,5 @@
 // Stand-in for the HTML to XAML converter library: converts the small HTML subset that the
-// wizard's own texts use (plain text, p, b) into a FlowDocument (or Section) XAML string that
+// wizard's own texts use (plain text, p, b) into a FlowDocument XAML string that
 // XamlReader.Load accepts.
 using System.Collections.Generic;
 using System.Net;
@@ -20,7 +20,7 @@ namespace MarkupConverter
         /// </summary>
         public static string ConvertHtmlToXaml(string htmlString, bool asFlowDocument)
         {
-            string root = asFlowDocument ? "FlowDocument" : "Section";
+            const string root = "FlowDocument";
             var xaml = new StringBuilder();
             xaml.Append("<").Append(root).Append(" xmlns=\"").Append(XamlNamespace).Append("\">");
 

@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using bms.Common.Model;
 using SOLDERA.NormalizeBI.Setup;
 using SOLDERA.NormalizeBI.Setup.BLL;
@@ -12,12 +10,7 @@ namespace ConfigurationWizard.Tests
         [Fact]
         public void ClosedPortIsAFailedConnectionNotAnError()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            DBConnectionSQLServer db = new DBConnectionSQLServer { Host = "127.0.0.1," + port, Catalog = "PUBLISH", User = "u", Password = "p" };
+            DBConnectionSQLServer db = new DBConnectionSQLServer { Host = "127.0.0.1," + NormalizeServerTests.FreePort(), Catalog = "PUBLISH", User = "u", Password = "p" };
             Assert.False(NormalizeBIBLL.TestConnection(db));
         }
 

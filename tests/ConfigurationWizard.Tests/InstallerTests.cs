@@ -96,6 +96,8 @@ namespace ConfigurationWizard.Tests
             NBIConfig last = Shipped(), current = Shipped();
             last.NBI.UserConsoleInstallState = current.NBI.UserConsoleInstallState = InstallState.Installation_Success;
             Assert.Empty(new InstallNormalizeBI(current.NBI, ChangeMonitor.CompareNormalizeBI(last, current)).Installer.WorkerList);
+            // With no previous configuration, every section counts as changed.
+            Assert.Equal(2, new InstallNormalizeBI(current.NBI, ChangeMonitor.CompareNormalizeBI(null, current)).Installer.WorkerList.Count);
 
             // After a failed run, the same configuration is installed again.
             last.NBI.UserConsoleInstallState = current.NBI.UserConsoleInstallState = InstallState.Installation_Failed;
@@ -105,7 +107,6 @@ namespace ConfigurationWizard.Tests
             ChangeMonitor changes = ChangeMonitor.CompareNormalizeBI(last, current);
             Assert.Equal(new[] { "IISWebSite" }, changes.Changes);
             Assert.Equal(2, new InstallNormalizeBI(current.NBI, changes).Installer.WorkerList.Count);
-            Assert.Equal(2, new InstallNormalizeBI(current.NBI, ChangeMonitor.CompareNormalizeBI(null, current)).Installer.WorkerList.Count);
         }
     }
 }

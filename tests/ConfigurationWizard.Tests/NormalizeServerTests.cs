@@ -30,7 +30,7 @@ namespace ConfigurationWizard.Tests
             server.Stop();
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();

@@ -29,13 +29,5 @@ namespace SOLDERA.NormalizeBI.Setup.BLL.WorkItem
         /// Does the step's work; an exception fails the step.
         /// </summary>
         protected internal abstract void DoWork();
-
-        /// <summary>
-        /// Records how the step failed.
-        /// </summary>
-        protected internal virtual void Failed(Exception ex)
-        {
-            RunningMessage = ex.Message;
-        }
     }
 }

@@ -78,7 +78,7 @@ namespace SOLDERA.NormalizeBI.Setup.BLL.WorkItem
                 {
                     SOLDERALog.SOLDERALogger.SETUP.Error("Install step failed: " + item.Name, ex);
                     item.State = WorkState.Warning;
-                    item.Failed(ex);
+                    item.RunningMessage = ex.Message;
                     Raise(WorkItemFinished, item, ex);
                     Complete(ex is ThreadAbortException ? InstallState.Canceled : InstallState.Installation_Failed, ex);
                     return;
