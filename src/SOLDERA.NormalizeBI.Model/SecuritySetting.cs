@@ -24,7 +24,8 @@ namespace SOLDERA.NormalizeBI.Model
     public enum NDBDatabasetype
     {
         MSSQLServer,
-        MSSQLExpress
+        MSSQLExpress,
+        Oracle
     }
 
     /// <summary>

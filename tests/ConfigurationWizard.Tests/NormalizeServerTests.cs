@@ -55,6 +55,8 @@ namespace ConfigurationWizard.Tests
             SecuritySetting settings = SerializeHelper.DeSerilizeObjectByXMLString<SecuritySetting>(doc.DocumentElement.InnerText);
             Assert.Equal("ldap://localhost:389", settings.LDAP.URL);
             Assert.Equal("localhost", settings.Publish_DBConnection.Host);
+            string oracleSettings = doc.DocumentElement.InnerText.Replace("<Databasetype>MSSQLServer</Databasetype>", "<Databasetype>Oracle</Databasetype>");
+            Assert.Equal(NDBDatabasetype.Oracle, SerializeHelper.DeSerilizeObjectByXMLString<SecuritySetting>(oracleSettings).Databasetype);
 
             Assert.StartsWith("Error", Get(account.NormalizeLicenseUrl, false));
         }
